@@ -1,0 +1,117 @@
+using System.Collections;
+using System.Collections.Generic;
+using Tekla.Structures.Model;
+using Tekla.Structures.Model.Welding;
+using CS_GARVEFEN_Export_GALSANEX;
+using pelnovel;
+using Tekla.Structures.Catalogs;
+
+class WeldSeam
+{
+    private string _name;
+    private string _id;
+    private double _size;
+    private string _type;
+    private List<ContourPath> _segments;
+    private List<Polygon> _polygons;
+    private bool _isValid;
+
+    #region getter and setter
+    public string Name
+    {
+        get { return _name; }
+        protected set { _name = value; }
+    }
+    public string Id
+    {
+        get { return _id; }
+        protected set { _id = value; }
+    }
+    public double Size
+    {
+        get { return _size; }
+        protected set { _size = value; }
+    }
+    public string Type
+    {
+        get { return _type; }
+        protected set { _type = value; }
+    }
+    public List<ContourPath> Segments
+    {
+        get { return _segments; }
+        protected set { _segments = value; }
+    }
+    public List<Polygon> Polygons
+    {
+        get { return _polygons; }
+        protected set { _polygons = value; }
+    }
+    public bool IsValid
+    {
+        get { return _isValid; }
+        protected set { _isValid = value; }
+    }
+    #endregion
+
+    /// <summary>
+    /// Constructor for Seam
+    /// </summary>
+    /// <param name="weld">weld model object</param>
+    /// <param name="weldgeo">weld geometry</param>
+    /// <param name="dwg">string for drawing name</param>
+    /// <param name="pos">string for drawing position number</param>
+    /// <param name="above">boolean if size above needed</param>
+    public WeldSeam(BaseWeld weld, WeldGeometry weldgeo, string dwg, string pos, bool above, ref SetPlane SKD)
+    {
+        // select weld
+        weld.Select();
+
+        // seam counter for IDs in GARVEFEN reports
+        Constants.seamCounter++;
+        string nextSeamID = Constants.seamCounter.ToString();
+        string tmpID = Constants.seamIDstring;
+        tmpID = tmpID.Remove(tmpID.Length - nextSeamID.Length);
+        Id = tmpID + Constants.seamCounter.ToString();
+        string name = Constants.seamName;
+        weld.GetUserProperty(StringResources.GetString(5016), ref name);
+        Name = name;
+
+        Size = weld.SizeAbove;
+
+        if (!above)
+        {
+            Size = weld.SizeBelow;
+        }
+
+        Type = Constants.SeamType[0];
+        Segments = new List<ContourPath>();
+        ArrayList tmparr = weldgeo.Polygons;
+        Polygons = new List<Polygon>();
+
+        // loop for polygons
+        for (int i = 0; i < tmparr.Count; i++)
+        {
+            // cast arraylist element to polygon
+            Polygon poly = tmparr[i] as Polygon;
+            SKD.Add(new Polygon[] { poly });
+            Polygons.Add(poly);
+
+            // check if there are points in the polygon
+            // if no points exist there will be no report in the garvefen export because of no coordinates
+            if (poly.Points.Count > 0)
+            {
+
+                // create new part with parameters
+                ContourPath tmpPart = new ContourPath(poly, dwg, pos, weld, above, ref SKD);
+
+                Segments.Add(tmpPart);
+
+                if (!IsValid)
+                {
+                    IsValid = PolygonHelper.HasClosePoints(tmpPart.Edges);
+                }
+            }
+        }
+    }
+}
