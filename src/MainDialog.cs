@@ -396,12 +396,12 @@ namespace CS_GARVEFEN_Export_GALSANEX
 
                             PartWeldExporter headerObject = new PartWeldExporter(openingPart, model, ref listID);
 
-                            if (headerObject.Seams.Count > 0 && headerObject.DataBuilder.listSeams.Count > 0)
+                            if (headerObject.Seams.Count > 0 && headerObject.DataBuilder.GARVEFEN_WeldedParts.Count > 0)
                             {
                                 if (!partIDList.Contains(headerObject.WorkPart.Identifier.ID))
                                 {
                                     if (createNCFiles)
-                                        filename = headerObject.DataBuilder.filename;
+                                        filename = headerObject.DataBuilder.outputFolder;
 
                                     // here it is exported
                                     PartExporter file = new PartExporter(model, headerObject, filename, localization);

@@ -364,7 +364,7 @@ class PartWeldExporter
 
 		double offsetZ = 0.6;
 		List<List<Point>> faceSegments = PartFacePoints;
-		bool isPartLargerThanWidth = PolygonHelper.HasClosePoints(newContours.aeu);
+		bool isPartLargerThanWidth = PolygonHelper.HasClosePoints(newContours.status);
 		double offsetCorrection = 1;
 		if (isPartLargerThanWidth) offsetCorrection = 0.6;
 
@@ -400,30 +400,30 @@ class PartWeldExporter
 
 			if (currentPartFaces.Count == 1)
 			{
-				Constants.ContourPoint cpx = newContours.aeu[q];
+				Constants.ContourPoint cpx = newContours.status[q];
 				cpx.surfaceVector1 = new Vector(currentPartFaces[0].faceNormalVector);
-				newContours.aeu[q] = cpx;
-				if (newContours.aev.Count > q)
+				newContours.status[q] = cpx;
+				if (newContours.ring.Count > q)
 				{
-					for (int w = 0; w < newContours.aev[q].Count; w++)
+					for (int w = 0; w < newContours.ring[q].Count; w++)
 					{
-						Constants.ContourPoint cpq = newContours.aev[q][w];
+						Constants.ContourPoint cpq = newContours.ring[q][w];
 						cpq.surfaceVector1 = new Vector(currentPartFaces[0].faceNormalVector);
-						newContours.aev[q][w] = cpq;
+						newContours.ring[q][w] = cpq;
 					}
 				}
 				if (q == 1)
 				{
-					Constants.ContourPoint cpq = newContours.aeu[0];
+					Constants.ContourPoint cpq = newContours.status[0];
 					cpq.surfaceVector1 = new Vector(currentPartFaces[0].faceNormalVector);
-					newContours.aeu[0] = cpq;
-					if (newContours.aev.Count > 0)
+					newContours.status[0] = cpq;
+					if (newContours.ring.Count > 0)
 					{
-						for (int w = 0; w < newContours.aev[0].Count; w++)
+						for (int w = 0; w < newContours.ring[0].Count; w++)
 						{
-							Constants.ContourPoint cpe = newContours.aev[0][w];
+							Constants.ContourPoint cpe = newContours.ring[0][w];
 							cpe.surfaceVector1 = new Vector(currentPartFaces[0].faceNormalVector);
-							newContours.aev[0][w] = cpe;
+							newContours.ring[0][w] = cpe;
 						}
 					}
 				}
@@ -465,34 +465,34 @@ class PartWeldExporter
 								newIntersect = new LineSegment(currentWeldSegment.Point1 + offset2, currentWeldSegment.Point2 + offset2);
 								if (IsSegmentFree(secondaryPart, currentFaceSegments, abovePolygon, offset2, newIntersect))
 								{
-									Constants.ContourPoint cp = newContours.aeu[q];
+									Constants.ContourPoint cp = newContours.status[q];
 									cp.surfaceVector1 = new Vector(currentNormal);
 									cp.surfaceVector2 = new Vector(mainPartNormalVector);
-									newContours.aeu[q] = cp;
-									if (newContours.aev.Count > q)
+									newContours.status[q] = cp;
+									if (newContours.ring.Count > q)
 									{
-										for (int a = 0; a < newContours.aev[q].Count; a++)
+										for (int a = 0; a < newContours.ring[q].Count; a++)
 										{
-											Constants.ContourPoint cpe = newContours.aev[q][a];
+											Constants.ContourPoint cpe = newContours.ring[q][a];
 											cpe.surfaceVector1 = new Vector(currentNormal);
 											cpe.surfaceVector2 = new Vector(mainPartNormalVector);
-											newContours.aev[q][a] = cpe;
+											newContours.ring[q][a] = cpe;
 										}
 									}
 									if (q == 1)
 									{
-										cp = newContours.aeu[0];
+										cp = newContours.status[0];
 										cp.surfaceVector1 = new Vector(currentNormal);
 										cp.surfaceVector2 = new Vector(mainPartNormalVector);
-										newContours.aeu[0] = cp;
-										if (newContours.aev.Count > 0)
+										newContours.status[0] = cp;
+										if (newContours.ring.Count > 0)
 										{
-											for (int a = 0; a < newContours.aev[0].Count; a++)
+											for (int a = 0; a < newContours.ring[0].Count; a++)
 											{
-												Constants.ContourPoint cpe = newContours.aev[0][a];
+												Constants.ContourPoint cpe = newContours.ring[0][a];
 												cpe.surfaceVector1 = new Vector(currentNormal);
 												cpe.surfaceVector2 = new Vector(mainPartNormalVector);
-												newContours.aev[0][a] = cpe;
+												newContours.ring[0][a] = cpe;
 											}
 										}
 									}
@@ -542,34 +542,34 @@ class PartWeldExporter
 								if (IsSegmentFree(secondaryPart, currentFaceSegments, abovePolygon, offset2, newIntersect))
 								{
 									//Set the vectors of all contour points
-									Constants.ContourPoint cpq = newContours.aeu[q];
+									Constants.ContourPoint cpq = newContours.status[q];
 									cpq.surfaceVector1 = new Vector(normalVector);
 									cpq.surfaceVector2 = new Vector(mainPartNormalVector);
-									newContours.aeu[q] = cpq;
-									if (newContours.aev.Count > q)
+									newContours.status[q] = cpq;
+									if (newContours.ring.Count > q)
 									{
-										for (int f = 0; f < newContours.aev[q].Count; f++)
+										for (int f = 0; f < newContours.ring[q].Count; f++)
 										{
-											Constants.ContourPoint cpe = newContours.aev[q][f];
+											Constants.ContourPoint cpe = newContours.ring[q][f];
 											cpe.surfaceVector1 = new Vector(normalVector);
 											cpe.surfaceVector2 = new Vector(mainPartNormalVector);
-											newContours.aev[q][f] = cpe;
+											newContours.ring[q][f] = cpe;
 										}
 									}
 									if (q == 1)
 									{
-										cpq = newContours.aeu[0];
+										cpq = newContours.status[0];
 										cpq.surfaceVector1 = new Vector(normalVector);
 										cpq.surfaceVector2 = new Vector(mainPartNormalVector);
-										newContours.aeu[0] = cpq;
-										if (newContours.aev.Count > 0)
+										newContours.status[0] = cpq;
+										if (newContours.ring.Count > 0)
 										{
-											for (int f = 0; f < newContours.aev[0].Count; f++)
+											for (int f = 0; f < newContours.ring[0].Count; f++)
 											{
-												Constants.ContourPoint cpe = newContours.aev[0][f];
+												Constants.ContourPoint cpe = newContours.ring[0][f];
 												cpe.surfaceVector1 = new Vector(normalVector);
 												cpe.surfaceVector2 = new Vector(mainPartNormalVector);
-												newContours.aev[0][f] = cpe;
+												newContours.ring[0][f] = cpe;
 											}
 										}
 									}

@@ -21,7 +21,7 @@ class NcFileExporter
     /// <summary>
     /// The identifiers of the welds that have already been handled.
     /// </summary>
-    System.Collections.Generic.List<int> GARVEFEN_WeldedParts;
+    public System.Collections.Generic.List<int> GARVEFEN_WeldedParts;
 
     /// <summary>
     /// The folder the exported files are written to.
@@ -85,10 +85,8 @@ class NcFileExporter
             {
                 continue;
             }
-            if (AddWeldedPart(weld, ref properties, ref exportedPartIds, isMainPart))
-            {
-                GARVEFEN_WeldedParts.Add(weld.Identifier.ID);
-            }
+            AddWeldedPart(weld, ref properties, ref exportedPartIds, isMainPart);
+            GARVEFEN_WeldedParts.Add(weld.Identifier.ID);
             welds.Add(weld);
         }
     }

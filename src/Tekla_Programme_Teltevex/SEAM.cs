@@ -4,6 +4,7 @@ using Tekla.Structures.Model;
 using Tekla.Structures.Model.Welding;
 using CS_GARVEFEN_Export_GALSANEX;
 using pelnovel;
+using Constants = CS_GARVEFEN_Export_GALSANEX.Constants;
 using Tekla.Structures.Catalogs;
 
 class WeldSeam
@@ -109,7 +110,7 @@ class WeldSeam
 
                 if (!IsValid)
                 {
-                    IsValid = PolygonHelper.HasClosePoints(tmpPart.Edges);
+                    IsValid = PolygonHelper.HasClosePoints(tmpPart.status);
                 }
             }
         }

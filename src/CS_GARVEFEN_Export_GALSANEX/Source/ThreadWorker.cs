@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using pelnovel;
+using Constants = CS_GARVEFEN_Export_GALSANEX.Constants;
 using Tekla.Structures.Model;
 using System.IO;
 using System.Xml;
@@ -114,7 +115,7 @@ class PartExporter
             {
                 w.WriteStartDocument();
                 w.WriteStartElement("cs_garvefen_stratis");
-                w.WriteAttributeString("xsi:noNamespaceSchemaLocation", "http://schemas.example/cs_garvefen_stratis.xsd");
+                w.WriteAttributeString("xsi", "noNamespaceSchemaLocation", "http://www.w3.org/2001/XMLSchema-instance", "http://schemas.example/cs_garvefen_stratis.xsd");
 
                 w.WriteStartElement("common");
                 w.WriteAttributeString("projectNumber", this.exportData.ProjectNumber);
@@ -123,13 +124,13 @@ class PartExporter
                 w.WriteEndElement();
 
                 w.WriteStartElement("member");
-                WriteMiddleLineSegmentIdentification(w, this.exportData.DataBuilder.mainMemberIdentification);
-                List<PartExportRecord> adjacentMembers = this.exportData.DataBuilder.adjacentMembersIdentification;
+                WriteMiddleLineSegmentIdentification(w, this.exportData.DataBuilder.RootExport);
+                List<PartExportRecord> adjacentMembers = this.exportData.DataBuilder.ProfileExports;
                 for (int i = 0; i < adjacentMembers.Count; i++)
                 {
                     WriteMiddleLineSegmentIdentification(w, adjacentMembers[i]);
                 }
-                List<PartExportRecord> childMembers = this.exportData.DataBuilder.childMembersIdentification;
+                List<PartExportRecord> childMembers = this.exportData.DataBuilder.PlateExports;
                 for (int i = 0; i < childMembers.Count; i++)
                 {
                     WriteMiddleLineSegmentIdentification(w, childMembers[i]);

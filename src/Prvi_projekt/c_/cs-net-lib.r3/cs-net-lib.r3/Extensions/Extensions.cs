@@ -12,8 +12,8 @@ using Operation = Tekla.Structures.Model.Operations.Operation;
 using Constants = pelnovel.Constants;
 using Tekla.Structures.Model;
 using Model = pelnovel.Model;
-using Geo = pelnovel.Geometry.Geometry;
-using Intersect = pelnovel.Geometry.Intersect;
+using Geo = pelnovel.Geo;
+using Intersect = pelnovel.Intersect;
 using Matrix = Tekla.Structures.Geometry3d.Matrix;
 
 namespace pelnovel.Extensions
@@ -227,6 +227,30 @@ namespace pelnovel.Extensions
 				}
 			}
 			return result;
+		}
+
+		public static List<T> GetModelObjects<T>(this Assembly assembly, bool withSubAssemblies) where T : class
+		{
+			List<T> list = new List<T>();
+			if (assembly.GetMainPart() is T)
+			{
+				list.Add(assembly.GetMainPart() as T);
+			}
+			foreach (object secondary in assembly.GetSecondaries())
+			{
+				if (secondary is T)
+				{
+					list.Add(secondary as T);
+				}
+			}
+			if (withSubAssemblies)
+			{
+				foreach (Assembly subAssembly in assembly.GetSubAssemblies())
+				{
+					list.AddRange(subAssembly.GetModelObjects<T>(true));
+				}
+			}
+			return list;
 		}
 
 		public static List<PolygonOperation.PolygonWithHoles> Intersect2D(this Polygon currentPolygon, Polygon otherPolygon)
