@@ -87,8 +87,8 @@ namespace Tekla.Structures.Dialog
             get { return structuresExtender; }
         }
 
-        // Joins the form's SaveLoad bar to the form and loads the attribute file "standard" when there is one
-        // (without raising AttributesLoaded).
+        // Joins the form's SaveLoad bar to the form; the attribute file "standard", when there is one, is loaded
+        // when the form loads (without raising AttributesLoaded).
         public void InitializeForm()
         {
             foreach (SaveLoad saveLoad in FindSaveLoads(Controls))
@@ -183,8 +183,11 @@ namespace Tekla.Structures.Dialog.UIControls
             if (Tekla.Structures.Model.Host.ModelPath == null)
                 return;
             ListFiles();
-            if (File.Exists(FilePath("standard")))
-                Read("standard");
+            owner.Load += delegate
+            {
+                if (File.Exists(FilePath("standard")))
+                    Read("standard");
+            };
         }
 
         private string Folder

@@ -444,7 +444,7 @@ namespace CS_GARVEFEN_Export_GALSANEX
                         destPan.Controls.Add(previewPanel);
                         Point mouseLocation = destPan.PointToClient(new Point(e.X, e.Y));
                         Control c = destPan.GetChildAtPoint(mouseLocation);
-                        Int32 index = destPan.Controls.GetChildIndex(c, false);
+                        Int32 index = c == null ? destPan.Controls.Count - 1 : destPan.Controls.GetChildIndex(c, false);
                         index = GetInsertIndex(DropPlacement.Leading, c, index, middle, mouseLocation.X);
                         destPan.Controls.SetChildIndex(previewPanel, index);
                         destPan.Invalidate();
@@ -460,7 +460,7 @@ namespace CS_GARVEFEN_Export_GALSANEX
                 {   // Drop to the same flow panel. Move dragged panel.
                     Point mouseLocation = destPan.PointToClient(new Point(e.X, e.Y));
                     Control c = destPan.GetChildAtPoint(mouseLocation);
-                    Int32 index = destPan.Controls.GetChildIndex(c, false);
+                    Int32 index = c == null ? destPan.Controls.Count - 1 : destPan.Controls.GetChildIndex(c, false);
                     index = GetInsertIndex(DropPlacement.Trailing, c, index, middle, mouseLocation.X);
                     destPan.Controls.SetChildIndex(srcPanel, index);
                     destPan.Invalidate();

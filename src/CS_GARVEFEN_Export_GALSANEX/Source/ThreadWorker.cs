@@ -23,21 +23,23 @@ class PartExporter
     private string xsdError;
     private CSLocalization csl;
 
-    private bool replace;
-    private bool isAsked;
+    private static bool replace;
+    private static bool isAsked;
 
     public PartExporter(Model model, PartWeldExporter eD, string path, CSLocalization csl)
     {
         this.model = model;
         this.exportData = eD;
         this.csl = csl;
-        isAsked = true;
         this.path = path;
         xsdError = "";
     }
 
     public void UpdateExportPath(Part part, string fileNameFormat, int counter)
     {
+        // a new export asks again
+        if (counter == 1)
+            isAsked = true;
         FileNameGenerator myFileNameGenerator = new FileNameGenerator(part, fileNameFormat, counter);
         string newFileName = myFileNameGenerator.GetExportFileName();
 
@@ -92,7 +94,7 @@ class PartExporter
                     replace = true;
                 else
                     replace = false;
-                this.isAsked = !replaceDialog.GetUseForAll();
+                isAsked = !replaceDialog.GetUseForAll();
             }
             if (!replace)
                 CreateNewFileName(file, ref checkPath);
