@@ -63,21 +63,21 @@ namespace CS_GARVEFEN_Export_GALSANEX
                     // user-defined and template attributes by name
                     property.name = entries[i].Substring(fields[0].Length + 1);
                     if (index == 11)
-                        found = ReadUserProperty(part, ref property);
+                        found = ReadProperty(part, false, false, ref property);
                     else if (index == 14)
-                        found = assembly != null && ReadUserProperty(assembly, ref property);
+                        found = assembly != null && ReadProperty(assembly, false, false, ref property);
                     else if (index == 23)
                         found = ReadProjectProperty(model, ref property);
                     else if (index == 12)
-                        found = ReadReportProperty(part, false, ref property);
+                        found = ReadProperty(part, true, false, ref property);
                     else
-                        found = assembly != null && ReadReportProperty(assembly, false, ref property);
+                        found = assembly != null && ReadProperty(assembly, true, false, ref property);
                 }
                 else
                 {
                     // report property of the part, 7-10 are distances
                     property.name = Constants.ListBoxItems[index];
-                    found = ReadReportProperty(part, index >= 7 && index <= 10, ref property);
+                    found = ReadProperty(part, true, index >= 7 && index <= 10, ref property);
                 }
 
                 if (found)
@@ -87,52 +87,26 @@ namespace CS_GARVEFEN_Export_GALSANEX
             return properties;
         }
 
-        private static bool ReadReportProperty(ModelObject modelObject, bool isDistance, ref Constants.AttributeProperties property)
+        // a report (or user) property of the part or assembly: text, whole number or number, a distance only as number
+        private static bool ReadProperty(ModelObject modelObject, bool isReport, bool isDistance, ref Constants.AttributeProperties property)
         {
             string stringValue = string.Empty;
             int intValue = 0;
             double doubleValue = 0;
 
-            if (!isDistance && modelObject.GetReportProperty(property.name, ref stringValue))
+            if (!isDistance && (isReport ? modelObject.GetReportProperty(property.name, ref stringValue) : modelObject.GetUserProperty(property.name, ref stringValue)))
             {
                 property.type = Constants.AttributeType.STRING;
                 property.value = stringValue;
                 return true;
             }
-            if (!isDistance && modelObject.GetReportProperty(property.name, ref intValue))
+            if (!isDistance && (isReport ? modelObject.GetReportProperty(property.name, ref intValue) : modelObject.GetUserProperty(property.name, ref intValue)))
             {
                 property.type = Constants.AttributeType.INT;
                 property.value = intValue.ToString(CultureInfo.InvariantCulture);
                 return true;
             }
-            if (modelObject.GetReportProperty(property.name, ref doubleValue))
-            {
-                property.type = Constants.AttributeType.DOUBLE;
-                property.value = doubleValue.ToString(CultureInfo.InvariantCulture);
-                return true;
-            }
-            return false;
-        }
-
-        private static bool ReadUserProperty(ModelObject modelObject, ref Constants.AttributeProperties property)
-        {
-            string stringValue = string.Empty;
-            int intValue = 0;
-            double doubleValue = 0;
-
-            if (modelObject.GetUserProperty(property.name, ref stringValue))
-            {
-                property.type = Constants.AttributeType.STRING;
-                property.value = stringValue;
-                return true;
-            }
-            if (modelObject.GetUserProperty(property.name, ref intValue))
-            {
-                property.type = Constants.AttributeType.INT;
-                property.value = intValue.ToString(CultureInfo.InvariantCulture);
-                return true;
-            }
-            if (modelObject.GetUserProperty(property.name, ref doubleValue))
+            if (isReport ? modelObject.GetReportProperty(property.name, ref doubleValue) : modelObject.GetUserProperty(property.name, ref doubleValue))
             {
                 property.type = Constants.AttributeType.DOUBLE;
                 property.value = doubleValue.ToString(CultureInfo.InvariantCulture);
@@ -171,7 +145,7 @@ namespace CS_GARVEFEN_Export_GALSANEX
         {
             for (int i = 1; i < contourPoints.Count; i++)
             {
-                if (GetDistance(contourPoints[i - 1].point, contourPoints[i].point) < Constants.minDistance)
+                if (Distance.PointToPoint(contourPoints[i - 1].point, contourPoints[i].point) < Constants.minDistance)
                     return true;
             }
             return false;
@@ -211,8 +185,8 @@ namespace CS_GARVEFEN_Export_GALSANEX
 
             Vector unitNormal = GetUnitVector(normal);
             Point faceOrigin = facePolygon.Points[0] as Point;
-            if (Math.Abs(Dot(Subtract(segment.Point1, faceOrigin), unitNormal)) > faceTolerance ||
-                Math.Abs(Dot(Subtract(segment.Point2, faceOrigin), unitNormal)) > faceTolerance)
+            if (Math.Abs(new Vector(segment.Point1 - faceOrigin).Dot(unitNormal)) > faceTolerance ||
+                Math.Abs(new Vector(segment.Point2 - faceOrigin).Dot(unitNormal)) > faceTolerance)
                 return false;
 
             Vector axisX, axisY;
@@ -229,8 +203,8 @@ namespace CS_GARVEFEN_Export_GALSANEX
 
             for (int i = 0; i < checkPoints.Count; i++)
             {
-                Vector relative = Subtract(checkPoints[i], faceOrigin);
-                int location = LocatePoint(outline, Dot(relative, axisX), Dot(relative, axisY), faceTolerance);
+                Vector relative = new Vector(checkPoints[i] - faceOrigin);
+                int location = LocatePoint(outline, relative.Dot(axisX), relative.Dot(axisY), faceTolerance);
                 if (location == 0 || (insideOnly && location == 1))
                     return false;
             }
@@ -279,14 +253,14 @@ namespace CS_GARVEFEN_Export_GALSANEX
 
             Vector unitNormal = GetUnitVector(face.faceNormalVector);
             Point faceOrigin = points[0] as Point;
-            Vector relative = Subtract(point, faceOrigin);
-            double planeDistance = Dot(relative, unitNormal);
+            Vector relative = new Vector(point - faceOrigin);
+            double planeDistance = relative.Dot(unitNormal);
 
             Vector axisX, axisY;
             GetPlaneAxes(points, unitNormal, out axisX, out axisY);
             List<double[]> outline = ToPlane(points, faceOrigin, axisX, axisY);
-            double x = Dot(relative, axisX);
-            double y = Dot(relative, axisY);
+            double x = relative.Dot(axisX);
+            double y = relative.Dot(axisY);
             double outlineDistance = 0;
             if (LocatePoint(outline, x, y, 0) == 0)
                 outlineDistance = GetDistanceToOutline(outline, x, y);
@@ -339,10 +313,10 @@ namespace CS_GARVEFEN_Export_GALSANEX
             for (int i = 0; i < polygon.Points.Count; i++)
             {
                 Point point = polygon.Points[i] as Point;
-                if (points.Count == 0 || GetDistance(points[points.Count - 1], point) > samePoint)
+                if (points.Count == 0 || Distance.PointToPoint(points[points.Count - 1], point) > samePoint)
                     points.Add(point);
             }
-            while (points.Count > 1 && GetDistance(points[0], points[points.Count - 1]) <= samePoint)
+            while (points.Count > 1 && Distance.PointToPoint(points[0], points[points.Count - 1]) <= samePoint)
                 points.RemoveAt(points.Count - 1);
 
             bool removed = true;
@@ -462,7 +436,7 @@ namespace CS_GARVEFEN_Export_GALSANEX
             double nearest = double.MaxValue;
             for (int i = 0; i < polygon.Points.Count; i++)
             {
-                double distance = GetDistance(polygon.Points[i] as Point, minimum);
+                double distance = Distance.PointToPoint(polygon.Points[i] as Point, minimum);
                 if (distance < nearest - samePoint)
                 {
                     nearest = distance;
@@ -497,7 +471,7 @@ namespace CS_GARVEFEN_Export_GALSANEX
             int start = -1;
             for (int i = 0; i < count && start < 0; i++)
             {
-                if (GetDistance(points[(i + count - 1) % count], points[i]) >= arcEdgeLength)
+                if (Distance.PointToPoint(points[(i + count - 1) % count], points[i]) >= arcEdgeLength)
                     start = i;
             }
 
@@ -517,7 +491,7 @@ namespace CS_GARVEFEN_Export_GALSANEX
 
                     // count the short edges from this point on
                     int run = 0;
-                    while (i + run < count && GetDistance(points[(start + i + run) % count], points[(start + i + run + 1) % count]) < arcEdgeLength)
+                    while (i + run < count && Distance.PointToPoint(points[(start + i + run) % count], points[(start + i + run + 1) % count]) < arcEdgeLength)
                         run++;
 
                     if (run >= 2)
@@ -528,14 +502,14 @@ namespace CS_GARVEFEN_Export_GALSANEX
                             Point previous = points[(start + i + k - 1) % count];
                             Point corner = points[(start + i + k) % count];
                             Point next = points[(start + i + k + 1) % count];
-                            Vector incoming = GetUnitVector(Subtract(corner, previous));
-                            Vector outgoing = GetUnitVector(Subtract(next, corner));
-                            turning += Math.Atan2(Dot(Cross(incoming, outgoing), normal), Dot(incoming, outgoing));
+                            Vector incoming = GetUnitVector(new Vector(corner - previous));
+                            Vector outgoing = GetUnitVector(new Vector(next - corner));
+                            turning += Math.Atan2(Vector.Cross(incoming, outgoing).Dot(normal), incoming.Dot(outgoing));
                         }
 
                         Point end = points[(start + i + run) % count];
                         double angle = Math.Abs(turning) * run / (run - 1);
-                        double radius = GetDistance(point, end) / (2 * Math.Sin(Math.Min(angle, Math.PI) / 2));
+                        double radius = Distance.PointToPoint(point, end) / (2 * Math.Sin(Math.Min(angle, Math.PI) / 2));
                         arcPolygon.arcPointIndex.Add(result.Count - 1);
                         arcPolygon.arcPointList.Add(turning >= 0 ? radius : -radius);
                         i += run;
@@ -575,7 +549,7 @@ namespace CS_GARVEFEN_Export_GALSANEX
             Vector preferredX = GetUnitVector(coordinateSystem.AxisX);
             Vector preferredY = GetUnitVector(coordinateSystem.AxisY);
             if (isCrossSection)
-                preferredY = GetUnitVector(Cross(coordinateSystem.AxisX, coordinateSystem.AxisY));
+                preferredY = GetUnitVector(Vector.Cross(coordinateSystem.AxisX, coordinateSystem.AxisY));
             axisX = preferredX;
             axisY = preferredY;
             originInNC = -1;
@@ -610,13 +584,13 @@ namespace CS_GARVEFEN_Export_GALSANEX
             int origin = 0;
             for (int i = 1; i < count; i++)
             {
-                if (GetDistance(ncPoints[i], new Point()) < GetDistance(ncPoints[origin], new Point()))
+                if (Distance.PointToPoint(ncPoints[i], new Point()) < Distance.PointToPoint(ncPoints[origin], new Point()))
                     origin = i;
             }
             int second = origin == 0 ? 1 : 0;
             for (int i = 0; i < count; i++)
             {
-                if (GetDistance(ncPoints[i], ncPoints[origin]) > GetDistance(ncPoints[second], ncPoints[origin]))
+                if (Distance.PointToPoint(ncPoints[i], ncPoints[origin]) > Distance.PointToPoint(ncPoints[second], ncPoints[origin]))
                     second = i;
             }
             int third = -1;
@@ -648,22 +622,22 @@ namespace CS_GARVEFEN_Export_GALSANEX
                     {
                         for (int j = i + 1; j < count && same; j++)
                         {
-                            same = Math.Abs(GetDistance(ncPoints[i], ncPoints[j]) - GetDistance(sectionPoints[map[i]], sectionPoints[map[j]])) <= tolerance;
+                            same = Math.Abs(Distance.PointToPoint(ncPoints[i], ncPoints[j]) - Distance.PointToPoint(sectionPoints[map[i]], sectionPoints[map[j]])) <= tolerance;
                         }
                     }
                     if (!same)
                         continue;
 
                     // the linear map from the NC plane to the section gives the NC axes
-                    Vector ncU = Subtract(ncPoints[second], ncPoints[origin]);
-                    Vector ncV = Subtract(ncPoints[third], ncPoints[origin]);
-                    Vector sectionU = Subtract(sectionPoints[map[second]], sectionPoints[map[origin]]);
-                    Vector sectionV = Subtract(sectionPoints[map[third]], sectionPoints[map[origin]]);
+                    Vector ncU = new Vector(ncPoints[second] - ncPoints[origin]);
+                    Vector ncV = new Vector(ncPoints[third] - ncPoints[origin]);
+                    Vector sectionU = new Vector(sectionPoints[map[second]] - sectionPoints[map[origin]]);
+                    Vector sectionV = new Vector(sectionPoints[map[third]] - sectionPoints[map[origin]]);
                     double determinant = ncU.X * ncV.Y - ncU.Y * ncV.X;
-                    Vector newX = GetUnitVector(Add(Scale(sectionU, ncV.Y / determinant), Scale(sectionV, -ncU.Y / determinant)));
-                    Vector newY = GetUnitVector(Add(Scale(sectionU, -ncV.X / determinant), Scale(sectionV, ncU.X / determinant)));
+                    Vector newX = GetUnitVector(sectionU * (ncV.Y / determinant) + sectionV * (-ncU.Y / determinant));
+                    Vector newY = GetUnitVector(sectionU * (-ncV.X / determinant) + sectionV * (ncU.X / determinant));
 
-                    double score = Dot(newX, preferredX) + Dot(newY, preferredY);
+                    double score = newX.Dot(preferredX) + newY.Dot(preferredY);
                     if (score > bestScore + 1e-6)
                     {
                         bestScore = score;
@@ -787,47 +761,11 @@ namespace CS_GARVEFEN_Export_GALSANEX
         #endregion
 
         #region vector math
-        private static Vector Subtract(Point a, Point b)
-        {
-            return new Vector(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
-        }
-
-        private static Vector Add(Point a, Point b)
-        {
-            return new Vector(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
-        }
-
-        private static Vector Scale(Point a, double factor)
-        {
-            return new Vector(a.X * factor, a.Y * factor, a.Z * factor);
-        }
-
-        private static double Dot(Point a, Point b)
-        {
-            return a.X * b.X + a.Y * b.Y + a.Z * b.Z;
-        }
-
-        private static Vector Cross(Point a, Point b)
-        {
-            return new Vector(a.Y * b.Z - a.Z * b.Y, a.Z * b.X - a.X * b.Z, a.X * b.Y - a.Y * b.X);
-        }
-
-        private static double GetLength(Point a)
-        {
-            return Math.Sqrt(Dot(a, a));
-        }
-
         private static Vector GetUnitVector(Point a)
         {
-            double length = GetLength(a);
-            if (length <= 0)
-                return new Vector();
-            return new Vector(a.X / length, a.Y / length, a.Z / length);
-        }
-
-        private static double GetDistance(Point a, Point b)
-        {
-            return GetLength(Subtract(a, b));
+            Vector unit = new Vector(a);
+            unit.Normalize();
+            return unit;
         }
 
         private static Point GetPointBetween(Point a, Point b, double factor)
@@ -838,17 +776,17 @@ namespace CS_GARVEFEN_Export_GALSANEX
         // distance of the point from the line through two points
         private static double GetDistanceFromLine(Point point, Point linePoint1, Point linePoint2)
         {
-            Vector direction = Subtract(linePoint2, linePoint1);
-            double length = GetLength(direction);
+            Vector direction = new Vector(linePoint2 - linePoint1);
+            double length = direction.GetLength();
             if (length <= samePoint)
-                return GetDistance(point, linePoint1);
-            return GetLength(Cross(Subtract(point, linePoint1), direction)) / length;
+                return Distance.PointToPoint(point, linePoint1);
+            return Vector.Cross(new Vector(point - linePoint1), direction).GetLength() / length;
         }
 
         // the segment shortened at both ends, when it is long enough
         private static LineSegment ShortenSegment(Point start, Point end)
         {
-            double length = GetDistance(start, end);
+            double length = Distance.PointToPoint(start, end);
             if (length <= Constants.minDistance)
                 return new LineSegment(new Point(start.X, start.Y, start.Z), new Point(end.X, end.Y, end.Z));
             return new LineSegment(GetPointBetween(start, end, segmentShortening / length), GetPointBetween(start, end, 1 - segmentShortening / length));
@@ -861,7 +799,7 @@ namespace CS_GARVEFEN_Export_GALSANEX
             {
                 Point a = points[i];
                 Point b = points[(i + 1) % points.Count];
-                normal = Add(normal, new Vector((a.Y - b.Y) * (a.Z + b.Z), (a.Z - b.Z) * (a.X + b.X), (a.X - b.X) * (a.Y + b.Y)));
+                normal = new Vector(normal + new Vector((a.Y - b.Y) * (a.Z + b.Z), (a.Z - b.Z) * (a.X + b.X), (a.X - b.X) * (a.Y + b.Y)));
             }
             return GetUnitVector(normal);
         }
@@ -870,14 +808,14 @@ namespace CS_GARVEFEN_Export_GALSANEX
         private static void GetPlaneAxes(ArrayList points, Vector normal, out Vector axisX, out Vector axisY)
         {
             axisX = new Vector();
-            for (int i = 1; i < points.Count && GetLength(axisX) == 0; i++)
+            for (int i = 1; i < points.Count && axisX.GetLength() == 0; i++)
             {
-                Vector edge = Subtract(points[i] as Point, points[0] as Point);
-                edge = Subtract(edge, Scale(normal, Dot(edge, normal)));
-                if (GetLength(edge) > samePoint)
+                Vector edge = new Vector((points[i] as Point) - (points[0] as Point));
+                edge = new Vector(edge - normal * edge.Dot(normal));
+                if (edge.GetLength() > samePoint)
                     axisX = GetUnitVector(edge);
             }
-            axisY = Cross(normal, axisX);
+            axisY = Vector.Cross(normal, axisX);
         }
 
         private static List<double[]> ToPlane(ArrayList points, Point origin, Vector axisX, Vector axisY)
@@ -885,8 +823,8 @@ namespace CS_GARVEFEN_Export_GALSANEX
             List<double[]> result = new List<double[]>();
             for (int i = 0; i < points.Count; i++)
             {
-                Vector relative = Subtract(points[i] as Point, origin);
-                result.Add(new double[] { Dot(relative, axisX), Dot(relative, axisY) });
+                Vector relative = new Vector((points[i] as Point) - origin);
+                result.Add(new double[] { relative.Dot(axisX), relative.Dot(axisY) });
             }
             return result;
         }

@@ -50,8 +50,7 @@ class ContourPath
             {
                 Point start = polygon.Points[i - 1] as Point;
                 Point end = polygon.Points[i] as Point;
-                double edgeLength = Math.Sqrt((end.X - start.X) * (end.X - start.X) + (end.Y - start.Y) * (end.Y - start.Y) +
-                    (end.Z - start.Z) * (end.Z - start.Z));
+                double edgeLength = Distance.PointToPoint(start, end);
                 List<Constants.ContourPoint> pieces = new List<Constants.ContourPoint>();
 
                 // without a length or pitch the piece is the whole edge

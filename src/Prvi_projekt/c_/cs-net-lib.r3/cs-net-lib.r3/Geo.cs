@@ -75,7 +75,7 @@ namespace pelnovel
         {
             Vector vector1 = GetVectorLineSegment(vertex, point1);
             Vector vector2 = GetVectorLineSegment(vertex, point2);
-            double cosinus = Dot(vector1, vector2) / (vector1.GetLength() * vector2.GetLength());
+            double cosinus = vector1.Dot(vector2) / (vector1.GetLength() * vector2.GetLength());
             return Math.Acos(Math.Max(-1, Math.Min(1, cosinus)));
         }
 
@@ -133,8 +133,8 @@ namespace pelnovel
         public static Point GetClosestPointBetweenPointAndLineSegment3D(Point point, Point segmentPoint1, Point segmentPoint2, bool isSegment)
         {
             Vector direction = GetVectorLineSegment(segmentPoint1, segmentPoint2);
-            double length2 = Dot(direction, direction);
-            double ratio = Compare.ZR(length2) ? 0 : Dot(GetVectorLineSegment(segmentPoint1, point), direction) / length2;
+            double length2 = direction.Dot(direction);
+            double ratio = Compare.ZR(length2) ? 0 : GetVectorLineSegment(segmentPoint1, point).Dot(direction) / length2;
             if (isSegment)
             {
                 ratio = Math.Max(0, Math.Min(1, ratio));
@@ -166,7 +166,7 @@ namespace pelnovel
             for (int i = 2; i < points.Count && axisY == null; i++)
             {
                 Vector vector = GetVectorLineSegment(points[0], points[i]);
-                double projection = Dot(vector, axisX);
+                double projection = vector.Dot(axisX);
                 vector = new Vector(vector.X - axisX.X * projection, vector.Y - axisX.Y * projection, vector.Z - axisX.Z * projection);
                 if (Compare.NZ(vector.GetLength()))
                 {
@@ -218,11 +218,6 @@ namespace pelnovel
                 list.Add(new Point(point));
             }
             return list;
-        }
-
-        private static double Dot(Vector vector1, Vector vector2)
-        {
-            return vector1.X * vector2.X + vector1.Y * vector2.Y + vector1.Z * vector2.Z;
         }
     }
 }
