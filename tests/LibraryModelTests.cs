@@ -143,6 +143,17 @@ namespace Tests
             AssertPoint(1000, 500, 0, info.Geometry[0]);
         }
 
+        [Theory]
+        // a U bar: two bends to the same side in one plane
+        [InlineData("0,3000,0;1000,3000,0;1000,3500,0;0,3500,0", new double[] { 0, 90, 90 })]
+        // an L bar as above, turned in plan: its first leg along -Y, then along X
+        [InlineData("10000,-3000,0;10000,-4000,0;10500,-4000,0", new double[] { 0, 90 })]
+        public void RebarInfoBendsTheSameWayWhereverTheBarPoints(string geometry, double[] bendingYAngles)
+        {
+            RebarInfo info = new RebarInfo((SingleRebar)OpenModel("singlerebar id=1 size=12 diameter=12 bendingradius=40 geometry=" + geometry), 0);
+            AssertValues(bendingYAngles, info.BendingYAngles);
+        }
+
         [Fact]
         public void RebarInfoGivesTheTurnOfACircleGroup()
         {

@@ -278,12 +278,12 @@ namespace Tekla.Structures.Geometry3d
             return FromCoordinateSystem(from).Then(ToCoordinateSystem(to));
         }
 
-        // Rotation by the angle (radians, right hand) about the axis through the origin.
+        // Rotation by the angle (radians) about the axis through the origin, clockwise seen from the axis' tip.
         public static Matrix Rotate(double angle, Vector axis)
         {
             Vector k = new Vector(axis);
             k.Normalize();
-            double cos = Math.Cos(angle), sin = Math.Sin(angle), t = 1 - cos;
+            double cos = Math.Cos(angle), sin = -Math.Sin(angle), t = 1 - cos;
             double[,] r =
             {
                 { cos + t * k.X * k.X, t * k.X * k.Y - sin * k.Z, t * k.X * k.Z + sin * k.Y },

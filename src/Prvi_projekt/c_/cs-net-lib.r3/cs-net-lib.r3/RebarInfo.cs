@@ -839,7 +839,7 @@ namespace pelnovel
             mSetPlane.Add(points);
             Vector axisX1 = new Vector(points[1] - points[0]);
             axisX1.Z = 0;
-            Matrix rotationMatrix = MatrixFactory.Rotate(-(axisX1.GetAngleBetween(new Vector(1, 0, 0)) * Constants.RAD_TO_DEG) * Constants.DEG_TO_RAD, new Vector(0, 0, 1000));
+            Matrix rotationMatrix = MatrixFactory.Rotate(-(axisX1.GetAngleBetween(new Vector(1, 0, 0)) * Constants.RAD_TO_DEG) * Constants.DEG_TO_RAD * (axisX1.Y < 0 ? -1 : 1), new Vector(0, 0, 1000));
             //currentY
             Point transformedPoint = rotationMatrix.Transform(new Point(0, 0, 0) + (Point)new Vector(0, 1000, 0));
             //currentX
