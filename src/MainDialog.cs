@@ -994,9 +994,6 @@ namespace CS_GARVEFEN_Export_GALSANEX
                     if (pFolders.Length > 0 || pFolders2.Length > 0)
                         allNCFolders.Add(allFolders[i]);
                 }
-
-                if (allNCFolders.Count > 0)
-                    ExistProfFolder = true;
             }
 
             // if profile folder not specified
@@ -1010,7 +1007,7 @@ namespace CS_GARVEFEN_Export_GALSANEX
             // if profile folder is selected in the setting manually
             else
             {
-                if (IO.Path.GetDirectoryName(profileFolder) == string.Empty || profileFolder.StartsWith(StringResources.GetString(13929)))
+                if (IO.Path.GetDirectoryName(profileFolder) == string.Empty || (profileFolder.StartsWith(StringResources.GetString(13929)) && !IO.Directory.Exists(profileFolder)))
                 {
                     while (profileFolder.StartsWith(StringResources.GetString(13929)))
                         profileFolder = profileFolder.Substring(1);
@@ -1037,8 +1034,11 @@ namespace CS_GARVEFEN_Export_GALSANEX
                 ExistProfFolder = true;
             }
             // else work with the folders holding NC files
-            else if (allNCFolders.Count > 0)
+            else if (!ExistProfFolder && allNCFolders.Count > 0)
+            {
                 profileFolder = allNCFolders[0];
+                ExistProfFolder = true;
+            }
 
             if (!ExistProfFolder)
                 return ExistProfFolder;
@@ -1059,7 +1059,7 @@ namespace CS_GARVEFEN_Export_GALSANEX
             // if plate folder is selected in the setting manually
             else
             {
-                if (IO.Path.GetDirectoryName(plateFolder) == string.Empty || plateFolder.StartsWith(StringResources.GetString(13929)))
+                if (IO.Path.GetDirectoryName(plateFolder) == string.Empty || (plateFolder.StartsWith(StringResources.GetString(13929)) && !IO.Directory.Exists(plateFolder)))
                 {
                     while (plateFolder.StartsWith(StringResources.GetString(13929)))
                         plateFolder = plateFolder.Substring(1);
