@@ -200,11 +200,7 @@ namespace Tests
                 Assert.Equal(Path.Combine(modelFolder, "NC_profiles"), profilePath.Text);
                 Assert.Equal(profilePath.Text, MainDialog.profileFolder);
                 string chosen = Directory.CreateDirectory(Path.Combine(modelFolder, "plates")).FullName;
-                Answer(() => Click("btnSelectPlatePath"), IsFolderBrowser, form =>
-                {
-                    Field<FolderBrowserDialog>(dialog, "folderBrowserPlatePath").SelectedPath = chosen;
-                    form.DialogResult = DialogResult.OK;
-                });
+                ChooseFolder("btnSelectPlatePath", "folderBrowserPlatePath", chosen);
                 Assert.Equal(chosen, platePath.Text);
                 Assert.Equal(chosen, MainDialog.plateFolder);
             });

@@ -271,20 +271,12 @@ namespace Tests
                 // older NC files in a model subfolder beside the folder chosen (a full path from the folder dialog)
                 File.WriteAllText(Path.Combine(Directory.CreateDirectory(Path.Combine(modelFolder, "NC_old")).FullName, "P12_rev1.nc1"), "ST");
                 string chosen = Directory.CreateDirectory(Path.Combine(modelFolder, "NC_dstv")).FullName;
-                Answer(() => Click("btnSelectPath"), IsFolderBrowser, form =>
-                {
-                    Field<FolderBrowserDialog>(dialog, "folderBrowserProfilePath").SelectedPath = chosen;
-                    form.DialogResult = DialogResult.OK;
-                });
+                ChooseFolder("btnSelectPath", "folderBrowserProfilePath", chosen);
                 Get<TextBox>("txtPlatePath").Text = "NC_dstv"; // typed, relative to the model folder
                 Assert.True((bool)Call(dialog, "CheckNCFolderExisting"));
                 Assert.Equal(new[] { chosen, chosen }, new[] { MainDialog.profileFolder, MainDialog.plateFolder });
 
-                Answer(() => Click("btnSelectPlatePath"), IsFolderBrowser, form =>
-                {
-                    Field<FolderBrowserDialog>(dialog, "folderBrowserPlatePath").SelectedPath = chosen;
-                    form.DialogResult = DialogResult.OK;
-                });
+                ChooseFolder("btnSelectPlatePath", "folderBrowserPlatePath", chosen);
                 Assert.True((bool)Call(dialog, "CheckNCFolderExisting"));
                 Assert.Equal(chosen, MainDialog.plateFolder);
             });

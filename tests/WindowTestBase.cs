@@ -156,6 +156,16 @@ namespace Tests
             Assert.True(answered, "no dialog came up");
         }
 
+        // Clicks a folder button of the window and chooses the folder in its folder dialog.
+        protected void ChooseFolder(string button, string folderBrowser, string folder)
+        {
+            Answer(() => Click(button), IsFolderBrowser, form =>
+            {
+                Field<FolderBrowserDialog>(dialog, folderBrowser).SelectedPath = folder;
+                form.DialogResult = DialogResult.OK;
+            });
+        }
+
         protected static bool IsMessageBox(Form form)
         {
             return form.GetType().Name == "MessageBoxForm";
