@@ -385,7 +385,8 @@ namespace CS_GARVEFEN_Export_GALSANEX
 
                         listID = new List<int>();
 
-                        ExportedParts.Add(openingPart);
+                        if (openingPart != null)
+                            ExportedParts.Add(openingPart);
                         progBarVal += (max / 2) / size;
                         worker.ReportProgress((int)progBarVal);
 

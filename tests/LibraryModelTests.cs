@@ -47,6 +47,23 @@ namespace Tests
             Assert.Equal(expected, values.Select(value => Math.Round(value, 3)));
         }
 
+        // a point equal to every point with the same coordinates
+        private class ValuePoint : Point
+        {
+            public ValuePoint(double x, double y, double z) : base(x, y, z) { }
+
+            public override bool Equals(object other)
+            {
+                Point point = other as Point;
+                return point != null && point.X == X && point.Y == Y && point.Z == Z;
+            }
+
+            public override int GetHashCode()
+            {
+                return X.GetHashCode() ^ Y.GetHashCode() ^ Z.GetHashCode();
+            }
+        }
+
         [Fact]
         public void SetPlaneMovesPointsAndObjectsIntoPlanesAndBack()
         {
@@ -56,12 +73,16 @@ namespace Tests
             Point point = new Point(100, 200, 50);
             plane.Add(new[] { point, point });
             plane.Add(new List<Point> { point }); // added three times, moved once
+            Point corner = new ValuePoint(100, 200, 50), sameCorner = new ValuePoint(100, 200, 50);
+            plane.Add(new[] { corner, sameCorner }); // equal by value, yet two objects: each moves
             plane.Add(new ModelObject[] { beam });
 
             // as PartWeldExporter: into the part's plane, take its solid's minimum point back out
             CoordinateSystem partCoord = beam.GetCoordinateSystem();
             plane.Begin(partCoord);
             AssertPoint(0, 50, 0, point); // (100,200,50) - origin = (0,0,50): 50 along local Y
+            AssertPoint(0, 50, 0, corner);
+            AssertPoint(0, 50, 0, sameCorner);
             AssertPoint(1000, 0, 0, beam.EndPoint);
             Point partBL = beam.GetSolid().MinimumPoint;
             AssertPoint(0, -100, -5, partBL); // half the width and the thickness

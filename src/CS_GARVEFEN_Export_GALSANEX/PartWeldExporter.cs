@@ -367,6 +367,7 @@ class PartWeldExporter
 		bool isPartLargerThanWidth = PolygonHelper.HasClosePoints(newContours.status);
 		double offsetCorrection = 1;
 		if (isPartLargerThanWidth) offsetCorrection = 0.6;
+		if (isPartLargerThanWidth) faceSegments = PartFacePointsFull;
 
 		if (!isMainPart)
 		{

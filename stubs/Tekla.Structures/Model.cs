@@ -295,5 +295,9 @@ namespace Tekla.Structures.Model
         public void Register()
         {
         }
+
+        public void UnRegister()
+        {
+        }
     }
 }

@@ -845,7 +845,7 @@ class PartExportRecord
 
         if (Constants.caseSensitiveFileName && files.Length != 0)
         {
-            if (string.Compare(pattern, Path.GetFileName(files[0]), false) < 0)
+            if (string.Compare(pattern, Path.GetFileName(files[0]), false) != 0)
             {
                 if (files.Length == 1)
                 {
@@ -853,7 +853,7 @@ class PartExportRecord
                 }
                 else
                 {
-                    if (string.Compare(pattern, Path.GetFileName(files[1]), false) >= 0)
+                    if (string.Compare(pattern, Path.GetFileName(files[1]), false) == 0)
                         files = new string[] { files[1] };
                     else
                         files = new string[0];
@@ -903,9 +903,10 @@ class PartExportRecord
         bool isPrimaryFile = false;
         bool isProfileRotated = true;
 
+        StreamReader SR = null;
         try
         {
-            StreamReader SR = new StreamReader(p);
+            SR = new StreamReader(p);
             while ((line = SR.ReadLine()) != null)
             {
                 counter++;
@@ -1043,7 +1044,7 @@ class PartExportRecord
                                 if (pelnovel.Compare.NZ(arc))
                                 {
                                     if ((arcWitInLength == string.Empty) ||
-                                        (arcPointIndex.Count == 0) || (arcPointIndex[arcPointIndex.Count - 1] != (polygon.Points.Count - 1)))
+                                        (except_arcPointIndex.Count == 0) || (except_arcPointIndex[except_arcPointIndex.Count - 1] != (except_poly.Points.Count - 1)))
                                     {
                                         if (prevArc == 0)
                                         {
@@ -1155,6 +1156,11 @@ class PartExportRecord
         catch
         {
 
+        }
+        finally
+        {
+            if (SR != null)
+                SR.Close();
         }
 
 

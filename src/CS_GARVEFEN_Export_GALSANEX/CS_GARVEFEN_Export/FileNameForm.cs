@@ -173,6 +173,10 @@ namespace CS_GARVEFEN_Export_GALSANEX
                             Button srcButton = (Button)sourceControls.Find(items[0], true)[0];
                             panel = BtnPreview_Create(srcButton);
                         }
+                        if (panel == null)
+                        {
+                            continue;
+                        }
                         TextBox textBox = null;
                         if (!items[1].Equals(StringResources.GetString(4176)))
                         {
@@ -271,7 +275,10 @@ namespace CS_GARVEFEN_Export_GALSANEX
         /// <returns></returns>
         private int GetWidthFromText(string originalText, Font textFont, int textPadding, int margin)
         {
-            return (int)(this.CreateGraphics().MeasureString(originalText, textFont).Width + textPadding + margin);
+            using (Graphics graphics = this.CreateGraphics())
+            {
+                return (int)(graphics.MeasureString(originalText, textFont).Width + textPadding + margin);
+            }
         }
         
         /// <summary>
@@ -494,6 +501,10 @@ namespace CS_GARVEFEN_Export_GALSANEX
             if (disposing && (this.components != null))
             {
                 this.components.Dispose();
+            }
+            if (disposing)
+            {
+                this._events.UnRegister();
             }
             base.Dispose(disposing);
         }

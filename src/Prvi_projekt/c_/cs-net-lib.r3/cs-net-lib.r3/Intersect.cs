@@ -15,7 +15,7 @@ namespace pelnovel
     public static class Intersect
     {
         /// <summary>
-        /// Gets the points of each face of the part's solid, a list per face.
+        /// Gets the points of each face of the part's solid, a list per loop of a face.
         /// </summary>
         public static List<List<Point>> GetPartFacesPoints(Part part, Solid.SolidCreationTypeEnum solidType)
         {
@@ -23,7 +23,7 @@ namespace pelnovel
         }
 
         /// <summary>
-        /// Gets the points of each face of the solid, a list per face.
+        /// Gets the points of each face of the solid, a list per loop of a face: the outer loop and each hole's.
         /// </summary>
         public static List<List<Point>> GetSolidFacesPoints(Solid solid)
         {
@@ -31,17 +31,17 @@ namespace pelnovel
             FaceEnumerator faceEnumerator = solid.GetFaceEnumerator();
             while (faceEnumerator.MoveNext())
             {
-                List<Point> points = new List<Point>();
                 LoopEnumerator loopEnumerator = faceEnumerator.Current.GetLoopEnumerator();
                 while (loopEnumerator.MoveNext())
                 {
+                    List<Point> points = new List<Point>();
                     VertexEnumerator vertexEnumerator = loopEnumerator.Current.GetVertexEnumerator();
                     while (vertexEnumerator.MoveNext())
                     {
                         points.Add(vertexEnumerator.Current);
                     }
+                    faces.Add(points);
                 }
-                faces.Add(points);
             }
             return faces;
         }
@@ -114,7 +114,7 @@ namespace pelnovel
             }
 
             /// <summary>
-            /// Cuts the solid given by its faces with the plane through three points.
+            /// Cuts the solid given by the loops of its faces with the plane through three points.
             /// Returns the sections: an ArrayList of groups, each an ArrayList of polygons (ArrayLists of points),
             /// the outer contour first and then its holes, in the current plane.
             /// </summary>
@@ -193,7 +193,7 @@ namespace pelnovel
                         continue;
                     }
 
-                    //the crossings lie on one line: sorted along it, each pair encloses a piece of the face
+                    //the crossings lie on one line: sorted along it, each pair encloses a piece of the loop (a hole's pieces fall out in the even-odd union)
                     Point first = crossings[0];
                     Point farthest = crossings.OrderBy(point => Geo.GetDistanceBeetveenTwoPoints2D(first, point)).Last();
                     crossings = crossings.OrderBy(point => (point.X - first.X) * (farthest.X - first.X) + (point.Y - first.Y) * (farthest.Y - first.Y)).ToList();

@@ -83,6 +83,7 @@ namespace pelnovel
                 catch (Exception ee)
                 {
                     ee.ToString();
+                    rebarDiameter = Geometry.Diameter;
                 }
             }
 
@@ -537,7 +538,7 @@ namespace pelnovel
                 if (rebarPoints.Count - 5 >= 0 && Compare.LT(Geo.GetAngle3D(mainPoint2, rebarPoints[rebarPoints.Count - 5], rebarPoints[rebarPoints.Count - 3]), Constants.PI / 2))
                 {
                     LineSegment mainLineSegment = new LineSegment(rebarPoints[rebarPoints.Count - 3], mainPoint2);
-                    double bendingRadius = (double)Geometry.BendingRadiuses[Geometry.BendingRadiuses.Count - 2];
+                    double bendingRadius = (double)Geometry.BendingRadiuses[Geometry.BendingRadiuses.Count - 3];
                     List<Point> points1 = GetPointOnLineByGivenDistance(mainPoint2, rebarPoints[rebarPoints.Count - 3], rebarPoints[rebarPoints.Count - 5], bendingRadius);
                     Point point2Start = Geo.GetClosestPointBetweenPointAndLineSegment3D(points1[1], mainLineSegment, true);
                     Point point2End = Geo.GetClosestPointBetweenPointAndLineSegment3D(points1[2], mainLineSegment, true);

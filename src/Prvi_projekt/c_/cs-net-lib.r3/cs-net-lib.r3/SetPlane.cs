@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;
 
@@ -13,7 +14,7 @@ namespace pelnovel
     {
         private WorkPlaneHandler _WorkPlaneHandler;
         private Stack<TransformationPlane> _Planes = new Stack<TransformationPlane>();
-        private HashSet<Point> _Points = new HashSet<Point>();
+        private HashSet<Point> _Points = new HashSet<Point>(new ReferenceComparer());
         private List<ModelObject> _ModelObjects = new List<ModelObject>();
 
         public SetPlane(Tekla.Structures.Model.Model model)
@@ -108,6 +109,22 @@ namespace pelnovel
             }
             _WorkPlaneHandler.SetCurrentTransformationPlane(newPlane);
             _ModelObjects.ForEach(modelObject => modelObject.Select());
+        }
+
+        /// <summary>
+        /// Tells points apart by reference, whatever their coordinates.
+        /// </summary>
+        private class ReferenceComparer : IEqualityComparer<Point>
+        {
+            public bool Equals(Point point1, Point point2)
+            {
+                return ReferenceEquals(point1, point2);
+            }
+
+            public int GetHashCode(Point point)
+            {
+                return RuntimeHelpers.GetHashCode(point);
+            }
         }
     }
 }
