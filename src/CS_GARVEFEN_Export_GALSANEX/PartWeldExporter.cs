@@ -366,8 +366,11 @@ class PartWeldExporter
 		List<List<Point>> faceSegments = PartFacePoints;
 		bool isPartLargerThanWidth = PolygonHelper.HasClosePoints(newContours.status);
 		double offsetCorrection = 1;
-		if (isPartLargerThanWidth) offsetCorrection = 0.6;
-		if (isPartLargerThanWidth) faceSegments = PartFacePointsFull;
+		if (isPartLargerThanWidth)
+		{
+			offsetCorrection = 0.6;
+			faceSegments = PartFacePointsFull;
+		}
 
 		if (!isMainPart)
 		{
