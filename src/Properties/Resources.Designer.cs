@@ -15,7 +15,7 @@ namespace CS_GARVEFEN_Export_GALSANEX.Properties {
         internal static global::System.Resources.ResourceManager Manager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("CS_GARVEFEN_Export_GALSANEX.Source.Properties.Resources", typeof(Resources).Assembly);
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("CS_GARVEFEN_Export_GALSANEX.Properties.Resources", typeof(Resources).Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;
