@@ -9,13 +9,13 @@ class ContourPath
     /// <summary>
     /// One contour point per point of the weld polygon
     /// </summary>
-    public List<Constants.ContourPoint> status;
+    public List<Constants.ContourPoint> contourPoints;
 
     /// <summary>
     /// Per point of the weld polygon the start and end points of the intermittent pieces
     /// along the edge that ends at that point, empty for a continuous weld
     /// </summary>
-    public List<List<Constants.ContourPoint>> ring;
+    public List<List<Constants.ContourPoint>> intermittentPoints;
 
     /// <summary>
     /// Constructor for the contour of one weld polygon
@@ -28,8 +28,8 @@ class ContourPath
     /// <param name="plane">plane that moves the new points back at its end</param>
     public ContourPath(Polygon polygon, string mainPartLabel, string secondaryPartLabel, BaseWeld weld, bool above, ref pelnovel.SetPlane plane)
     {
-        status = new List<Constants.ContourPoint>();
-        ring = new List<List<Constants.ContourPoint>>();
+        contourPoints = new List<Constants.ContourPoint>();
+        intermittentPoints = new List<List<Constants.ContourPoint>>();
         List<Point> newPoints = new List<Point>();
 
         for (int i = 0; i < polygon.Points.Count; i++)
@@ -37,7 +37,7 @@ class ContourPath
             Point point = polygon.Points[i] as Point;
             Point copy = new Point(point.X, point.Y, point.Z);
             newPoints.Add(copy);
-            status.Add(CreateContourPoint(copy, mainPartLabel, secondaryPartLabel));
+            contourPoints.Add(CreateContourPoint(copy, mainPartLabel, secondaryPartLabel));
         }
 
         if (weld.IntermittentType != BaseWeld.WeldIntermittentTypeEnum.CONTINUOUS)
@@ -45,7 +45,7 @@ class ContourPath
             double length = above ? weld.LengthAbove : weld.LengthBelow;
             double pitch = above ? weld.PitchAbove : weld.PitchBelow;
 
-            ring.Add(new List<Constants.ContourPoint>());
+            intermittentPoints.Add(new List<Constants.ContourPoint>());
             for (int i = 1; i < polygon.Points.Count; i++)
             {
                 Point start = polygon.Points[i - 1] as Point;
@@ -71,7 +71,7 @@ class ContourPath
                     pieces.Add(CreateContourPoint(pieceStart, mainPartLabel, secondaryPartLabel));
                     pieces.Add(CreateContourPoint(pieceEnd, mainPartLabel, secondaryPartLabel));
                 }
-                ring.Add(pieces);
+                intermittentPoints.Add(pieces);
             }
         }
 

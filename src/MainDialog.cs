@@ -397,7 +397,7 @@ namespace CS_GARVEFEN_Export_GALSANEX
 
                             PartWeldExporter headerObject = new PartWeldExporter(openingPart, model, ref listID);
 
-                            if (headerObject.Seams.Count > 0 && headerObject.DataBuilder.GARVEFEN_WeldedParts.Count > 0)
+                            if (headerObject.Seams.Count > 0 && headerObject.DataBuilder.HandledWeldIds.Count > 0)
                             {
                                 if (!partIDList.Contains(headerObject.WorkPart.Identifier.ID))
                                 {

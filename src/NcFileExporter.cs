@@ -5,9 +5,9 @@ using Tekla.Structures.Model;
 class NcFileExporter
 {
 
-    public PartExportRecord RootExport { get; protected set; }
-    public System.Collections.Generic.List<PartExportRecord> ProfileExports { get; protected set; }
-    public System.Collections.Generic.List<PartExportRecord> PlateExports { get; protected set; }
+    public PartExportRecord MainMemberIdentification { get; protected set; }
+    public System.Collections.Generic.List<PartExportRecord> AdjacentMembersIdentification { get; protected set; }
+    public System.Collections.Generic.List<PartExportRecord> ChildMembersIdentification { get; protected set; }
     public Tekla.Structures.Model.Part SourcePart { get; protected set; }
     public static string ProfileFolder { get; protected set; }
     public static string PlateFolder { get; protected set; }
@@ -16,12 +16,12 @@ class NcFileExporter
     /// <summary>
     /// The parts that are considered secondary to the given part.
     /// </summary>
-    System.Collections.Generic.List<Tekla.Structures.Model.Part> Welded_Parts;
+    System.Collections.Generic.List<Tekla.Structures.Model.Part> weldedParts;
 
     /// <summary>
     /// The identifiers of the welds that have already been handled.
     /// </summary>
-    public System.Collections.Generic.List<int> GARVEFEN_WeldedParts;
+    public System.Collections.Generic.List<int> HandledWeldIds;
 
     /// <summary>
     /// The folder the exported files are written to.
@@ -35,11 +35,11 @@ class NcFileExporter
     public NcFileExporter(Tekla.Structures.Model.Part part, string folderName, ref System.Collections.Generic.Dictionary<string, string> properties, ref System.Collections.Generic.List<int> exportedPartIds, ref System.Collections.Generic.List<Tekla.Structures.Model.BaseWeld> mainWelds, ref System.Collections.Generic.List<Tekla.Structures.Model.BaseWeld> secondaryWelds)
     {
         mainWelds = new System.Collections.Generic.List<Tekla.Structures.Model.BaseWeld>();
-        ProfileExports = new System.Collections.Generic.List<PartExportRecord>();
-        PlateExports = new System.Collections.Generic.List<PartExportRecord>();
+        AdjacentMembersIdentification = new System.Collections.Generic.List<PartExportRecord>();
+        ChildMembersIdentification = new System.Collections.Generic.List<PartExportRecord>();
         SourcePart = part;
-        Welded_Parts = new System.Collections.Generic.List<Tekla.Structures.Model.Part>();
-        GARVEFEN_WeldedParts = new System.Collections.Generic.List<int>();
+        weldedParts = new System.Collections.Generic.List<Tekla.Structures.Model.Part>();
+        HandledWeldIds = new System.Collections.Generic.List<int>();
         outputFolder = string.Empty;
         if (CS_GARVEFEN_Export_GALSANEX.MainDialog.createNCFiles)
         {
@@ -59,13 +59,13 @@ class NcFileExporter
             ProfileExtension = CS_GARVEFEN_Export_GALSANEX.MainDialog.profileExtension;
             PlateExtension = CS_GARVEFEN_Export_GALSANEX.MainDialog.plateExtension;
         }
-        RootExport = new PartExportRecord(part, ref properties, ref exportedPartIds, true, outputFolder);
+        MainMemberIdentification = new PartExportRecord(part, ref properties, ref exportedPartIds, true, outputFolder);
 
         CollectWelds(SourcePart, ref properties, ref exportedPartIds, ref mainWelds, true);
 
-        for (int index = 0; index < Welded_Parts.Count; index++)
+        for (int index = 0; index < weldedParts.Count; index++)
         {
-            CollectWelds(Welded_Parts[index], ref properties, ref exportedPartIds, ref secondaryWelds, false);
+            CollectWelds(weldedParts[index], ref properties, ref exportedPartIds, ref secondaryWelds, false);
         }
     }
 
@@ -75,8 +75,7 @@ class NcFileExporter
         while (enumerator.MoveNext())
         {
             Tekla.Structures.Model.BaseWeld weld = enumerator.Current as Tekla.Structures.Model.BaseWeld;
-            bool alreadyHandled = GARVEFEN_WeldedParts.Contains(weld.Identifier.ID) ? true : false;
-            if (alreadyHandled)
+            if (HandledWeldIds.Contains(weld.Identifier.ID))
             {
                 continue;
             }
@@ -86,7 +85,7 @@ class NcFileExporter
                 continue;
             }
             AddWeldedPart(weld, ref properties, ref exportedPartIds, isMainPart);
-            GARVEFEN_WeldedParts.Add(weld.Identifier.ID);
+            HandledWeldIds.Add(weld.Identifier.ID);
             welds.Add(weld);
         }
     }
@@ -114,15 +113,15 @@ class NcFileExporter
             PartExportRecord record = new PartExportRecord(weldedPart, ref properties, ref exportedPartIds, false, outputFolder);
             if (isMainPart)
             {
-                ProfileExports.Add(record);
-                Welded_Parts.Add(weldedPart);
+                AdjacentMembersIdentification.Add(record);
+                weldedParts.Add(weldedPart);
             }
             else
             {
-                PlateExports.Add(record);
+                ChildMembersIdentification.Add(record);
                 if (found)
                 {
-                    Welded_Parts.Add(weldedPart);
+                    weldedParts.Add(weldedPart);
                 }
             }
             found = true;

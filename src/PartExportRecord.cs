@@ -66,18 +66,18 @@ class PartExportRecord
         get { return _outline; }
         protected set { _outline = value; }
     }
-    public PartExportRecord(Part part, ref Dictionary<string, string> dict,ref List<int> erectionlist, bool isLeading,string uniquePartPosition)
+    public PartExportRecord(Part part, ref Dictionary<string, string> positionMarks,ref List<int> exportedPartIds, bool isLeading,string outputFolder)
     {
         Constants.partCounter++;
-        string SuffixCounter= Constants.partCounter.ToString();
-        string PreFix= Constants.partIDstring;
+        string nextPartID= Constants.partCounter.ToString();
+        string idPrefix= Constants.partIDstring;
         string exceptCustomPartPosition = string.Empty;
 
-        PreFix= PreFix.Remove(PreFix.Length-SuffixCounter.Length);
+        idPrefix= idPrefix.Remove(idPrefix.Length-nextPartID.Length);
         part.Select();
 
         this.Name = part.Name;
-        this.PositionLabel = PreFix + Constants.partCounter.ToString();
+        this.PositionLabel = idPrefix + Constants.partCounter.ToString();
 
         if (isLeading)
         {
@@ -204,7 +204,7 @@ class PartExportRecord
         Vector globalY = cs.AxisY;
         globalY.Normalize();
         
-        int isBolt = 1;
+        int signY = 1;
 
         if (isLeading)
         {
@@ -221,8 +221,8 @@ class PartExportRecord
             Tekla.Structures.Geometry3d.Vector beamPositionGlobalAxisY = null;
 
 
-            pelnovel.Intersect.PlaneSolidIntersect pis = new pelnovel.Intersect.PlaneSolidIntersect(MainDialog.model);
-            unionGroup = pis.PlaneIntersectPolygonsWithHoles(part, cs.Origin, cs.Origin + 100 * globalX, cs.Origin + 100 * globalY, Solid.SolidCreationTypeEnum.FITTED);
+            pelnovel.Intersect.PlaneSolidIntersect intersector = new pelnovel.Intersect.PlaneSolidIntersect(MainDialog.model);
+            unionGroup = intersector.PlaneIntersectPolygonsWithHoles(part, cs.Origin, cs.Origin + 100 * globalX, cs.Origin + 100 * globalY, Solid.SolidCreationTypeEnum.FITTED);
             Point testPoint = new Point();
             bool IsBeamHorizontal = false;
             Tekla.Structures.Model.Model model = new Tekla.Structures.Model.Model();
@@ -237,7 +237,7 @@ class PartExportRecord
                 if (unionGroup.Count > 1)
                 {
                     cs.Origin = part.GetSolid().MinimumPoint;
-                    unionGroup = pis.PlaneIntersectPolygonsWithHoles(part, cs.Origin, cs.Origin + 100 * globalX, cs.Origin + 100 * globalY, Solid.SolidCreationTypeEnum.FITTED);
+                    unionGroup = intersector.PlaneIntersectPolygonsWithHoles(part, cs.Origin, cs.Origin + 100 * globalX, cs.Origin + 100 * globalY, Solid.SolidCreationTypeEnum.FITTED);
 
                     if ((unionGroup.Count > 0) && ((unionGroup[0] as ArrayList).Count > 0))
                     {
@@ -267,7 +267,7 @@ class PartExportRecord
                     }
                 }
                 
-                if (pelnovel.Compare.GE(minDistance, 2.0))
+                if (pelnovel.Compare.GE(minDistance, Constants.minDistance))
                 {
                     pelnovel.SetPlane setPlane = new pelnovel.SetPlane(model);
                     setPlane.Add(new ModelObject[] { part });
@@ -276,7 +276,7 @@ class PartExportRecord
                     setPlane.Add(new Point[]{pmin});
                     setPlane.End();
 
-                    ArrayList unionGroup2 = pis.PlaneIntersectPolygonsWithHoles(part, pmin, pmin + 100 * globalY, pmin + 100 * globalX, Solid.SolidCreationTypeEnum.FITTED);
+                    ArrayList unionGroup2 = intersector.PlaneIntersectPolygonsWithHoles(part, pmin, pmin + 100 * globalY, pmin + 100 * globalX, Solid.SolidCreationTypeEnum.FITTED);
 
                     if ((unionGroup2.Count > 0) && ((unionGroup2[0] as ArrayList).Count > 0))
                     {
@@ -326,7 +326,7 @@ class PartExportRecord
                 setPlaneForCCProf.Add(new Point[] { testPoint });
                 setPlaneForCCProf.End();
 
-                intersect = pis.PlaneIntersectPolygonsWithHoles(part, testPoint, testPoint + 100 * globalX, testPoint + 100 * Tekla.Structures.Geometry3d.Vector.Cross(globalX,globalY), Solid.SolidCreationTypeEnum.PLANECUTTED);
+                intersect = intersector.PlaneIntersectPolygonsWithHoles(part, testPoint, testPoint + 100 * globalX, testPoint + 100 * Tekla.Structures.Geometry3d.Vector.Cross(globalX,globalY), Solid.SolidCreationTypeEnum.PLANECUTTED);
 
                 if ((intersect.Count > 0) && ((intersect[0] as ArrayList).Count > 0))
                 {
@@ -435,28 +435,28 @@ class PartExportRecord
                             }
 
                             setPlane.Begin(Origin, globalX, globalY);
-                            ArrayList temp = ccPolygon.Points;
+                            ArrayList polygonPoints = ccPolygon.Points;
                             double minYY, maxYY;
-                            minYY = (temp[0] as Point).Y;
+                            minYY = (polygonPoints[0] as Point).Y;
                             maxYY = minYY;
-                            for (int k = 1; k < temp.Count; k++)
+                            for (int k = 1; k < polygonPoints.Count; k++)
                             {
-                                if (pelnovel.Compare.LT((temp[k] as Point).Y, minYY))
+                                if (pelnovel.Compare.LT((polygonPoints[k] as Point).Y, minYY))
                                 {
-                                    minYY = (temp[k] as Point).Y;
+                                    minYY = (polygonPoints[k] as Point).Y;
                                 }
-                                else if (pelnovel.Compare.GT((temp[k] as Point).Y, maxYY))
+                                else if (pelnovel.Compare.GT((polygonPoints[k] as Point).Y, maxYY))
                                 {
-                                    maxYY = (temp[k] as Point).Y;
+                                    maxYY = (polygonPoints[k] as Point).Y;
                                 }
                             }
                             if (pelnovel.Compare.GT(Math.Abs(minYY), Math.Abs(maxYY)))
                             {
-                                isBolt = -1;
+                                signY = -1;
                             }
                             setPlane.End();
 
-                            globalY = globalY * isBolt;
+                            globalY = globalY * signY;
 
                             setPlane.Begin(Origin, globalX, globalY);
 
@@ -474,32 +474,32 @@ class PartExportRecord
                             setPlane.Begin(Origin, globalX, globalY);
 
                             //To identify Orientation
-                            ArrayList temp = ccPolygon.Points;
+                            ArrayList polygonPoints = ccPolygon.Points;
                             double minYY, maxYY;
-                            minYY = (temp[0] as Point).Y;
+                            minYY = (polygonPoints[0] as Point).Y;
                             maxYY = minYY;
-                            isBolt = 1;
+                            signY = 1;
 
-                            for (int k = 1; k < temp.Count; k++)
+                            for (int k = 1; k < polygonPoints.Count; k++)
                             {
-                                if (pelnovel.Compare.LT((temp[k] as Point).Y, minYY))
+                                if (pelnovel.Compare.LT((polygonPoints[k] as Point).Y, minYY))
                                 {
-                                    minYY = (temp[k] as Point).Y;
+                                    minYY = (polygonPoints[k] as Point).Y;
                                 }
-                                else if (pelnovel.Compare.GT((temp[k] as Point).Y, maxYY))
+                                else if (pelnovel.Compare.GT((polygonPoints[k] as Point).Y, maxYY))
                                 {
-                                    maxYY = (temp[k] as Point).Y;
+                                    maxYY = (polygonPoints[k] as Point).Y;
                                 }
                             }
 
                             if (pelnovel.Compare.GT(Math.Abs(minYY), Math.Abs(maxYY)))
                             {
-                                isBolt = -1;
+                                signY = -1;
                             }
 
                             setPlane.End();
 
-                            globalY = globalY * isBolt;
+                            globalY = globalY * signY;
                             globalY = Tekla.Structures.Geometry3d.Vector.Cross(globalX,globalY);
 
                             if (beamPositionGlobalAxisX == new Vector())
@@ -513,52 +513,52 @@ class PartExportRecord
 
                             setPlane.Begin(Origin, beamPositionGlobalAxisX, beamPositionGlobalAxisY);
 
-                            temp = stdPolyProf.Points;
-                            minYY = (temp[0] as Point).Y;
+                            polygonPoints = stdPolyProf.Points;
+                            minYY = (polygonPoints[0] as Point).Y;
                             maxYY = minYY;
-                            double minX = (temp[0] as Point).X;
+                            double minX = (polygonPoints[0] as Point).X;
                             double maxX = minX;
-                            isBolt = 1;
-                            int isBolt2 = 1;
+                            signY = 1;
+                            int signX = 1;
 
-                            for (int k = 1; k < temp.Count; k++)
+                            for (int k = 1; k < polygonPoints.Count; k++)
                             {
-                                if (pelnovel.Compare.LT((temp[k] as Point).Y, minYY))
+                                if (pelnovel.Compare.LT((polygonPoints[k] as Point).Y, minYY))
                                 {
-                                    minYY = (temp[k] as Point).Y;
+                                    minYY = (polygonPoints[k] as Point).Y;
                                 }
-                                else if (pelnovel.Compare.GT((temp[k] as Point).Y, maxYY))
+                                else if (pelnovel.Compare.GT((polygonPoints[k] as Point).Y, maxYY))
                                 {
-                                    maxYY = (temp[k] as Point).Y;
+                                    maxYY = (polygonPoints[k] as Point).Y;
                                 }
 
-                                if (pelnovel.Compare.LT((temp[k] as Point).X, minX))
+                                if (pelnovel.Compare.LT((polygonPoints[k] as Point).X, minX))
                                 {
-                                    minX = (temp[k] as Point).X;
+                                    minX = (polygonPoints[k] as Point).X;
                                 }
-                                else if (pelnovel.Compare.GT((temp[k] as Point).X, maxX))
+                                else if (pelnovel.Compare.GT((polygonPoints[k] as Point).X, maxX))
                                 {
-                                    maxX = (temp[k] as Point).X;
+                                    maxX = (polygonPoints[k] as Point).X;
                                 }
                             }
 
                             if (pelnovel.Compare.GT(Math.Abs(minYY), Math.Abs(maxYY)))
                             {
-                                isBolt = -1;
+                                signY = -1;
                             }
                             if (pelnovel.Compare.GT(Math.Abs(minX), Math.Abs(maxX)))
                             {
-                                isBolt2 = -1;
+                                signX = -1;
                             }
 
                             setPlane.End();
 
-                            globalX = beamPositionGlobalAxisX * isBolt2;
-                            globalY = beamPositionGlobalAxisY * isBolt;
+                            globalX = beamPositionGlobalAxisX * signX;
+                            globalY = beamPositionGlobalAxisY * signY;
                         }
                         setPlane.Begin(Origin, globalX, globalY);
-                        Vector temp2 = new Vector(0, 0, part.GetSolid().MinimumPoint.Z);
-                        setPlane.Add(new Point[]{temp2});
+                        Vector newOrigin = new Vector(0, 0, part.GetSolid().MinimumPoint.Z);
+                        setPlane.Add(new Point[]{newOrigin});
                         
                         part.Select();
 
@@ -578,8 +578,8 @@ class PartExportRecord
                                 setPlane.End();
                                 globalY = temp3;
                                 globalY.Normalize();
-                                setPlane.Begin(temp2, globalX, globalY);
-                                temp2.Z = part.GetSolid().MinimumPoint.Z;
+                                setPlane.Begin(newOrigin, globalX, globalY);
+                                newOrigin.Z = part.GetSolid().MinimumPoint.Z;
                                 PolygonHelper.GetBoltPositions(part);
                             }
                         }
@@ -598,8 +598,8 @@ class PartExportRecord
 
                                 setPlane.End();
 
-                                setPlane.Begin(temp2, globalX, globalY);
-                                temp2.Z = part.GetSolid().MinimumPoint.Z;
+                                setPlane.Begin(newOrigin, globalX, globalY);
+                                newOrigin.Z = part.GetSolid().MinimumPoint.Z;
                                 solutionFound = PolygonHelper.CheckBoltAlignment(part, bolts, out flipY, out flipX, out swapAxes);
 
                             }
@@ -608,14 +608,14 @@ class PartExportRecord
                             {
 
                                 bounds = PolygonHelper.GetBoundingBox(ccPolygon.Points);
-                                temp2.X = bounds.maxX;
-                                temp2.Y = bounds.maxY;
+                                newOrigin.X = bounds.maxX;
+                                newOrigin.Y = bounds.maxY;
 
                                 setPlane.End();
 
                                 globalX*=-1;
                                 globalY*=-1;
-                                setPlane.Begin(temp2, globalX, globalY);
+                                setPlane.Begin(newOrigin, globalX, globalY);
 
                                 PolygonHelper.GetBoltPositions(part);
 
@@ -631,8 +631,8 @@ class PartExportRecord
 
                                     setPlane.End();
 
-                                    setPlane.Begin(temp2, globalX, globalY);
-                                    temp2.Z = part.GetSolid().MinimumPoint.Z;
+                                    setPlane.Begin(newOrigin, globalX, globalY);
+                                    newOrigin.Z = part.GetSolid().MinimumPoint.Z;
                                     solutionFound = PolygonHelper.CheckBoltAlignment(part, bolts, out flipY, out flipX, out swapAxes);
                                 }
                             }
@@ -642,13 +642,13 @@ class PartExportRecord
                         {
                             bounds = PolygonHelper.GetBoundingBox(ccPolygon.Points);
                             
-                            temp2.Y = bounds.maxY;                            
+                            newOrigin.Y = bounds.maxY;                            
                             
 
                             setPlane.End();
 
                             globalY*=-1;
-                            setPlane.Begin(temp2, globalX, globalY);
+                            setPlane.Begin(newOrigin, globalX, globalY);
 
                             PolygonHelper.GetBoltPositions(part);
 
@@ -658,22 +658,22 @@ class PartExportRecord
                                 setPlane.End();
 
                                 globalY *= -1;
-                                setPlane.Begin(temp2, globalX, globalY);
+                                setPlane.Begin(newOrigin, globalX, globalY);
                             }
                                 
-                            temp2.Z = part.GetSolid().MinimumPoint.Z;
+                            newOrigin.Z = part.GetSolid().MinimumPoint.Z;
                         }
                         else if (flipX)
                         {
                             bounds = PolygonHelper.GetBoundingBox(ccPolygon.Points);
                             
-                            temp2.X = bounds.maxX;
+                            newOrigin.X = bounds.maxX;
                            
 
                             setPlane.End();
                             globalX*=-1;
-                            setPlane.Begin(temp2, globalX, globalY);
-                            temp2.Z = part.GetSolid().MinimumPoint.Z;
+                            setPlane.Begin(newOrigin, globalX, globalY);
+                            newOrigin.Z = part.GetSolid().MinimumPoint.Z;
 
                             PolygonHelper.GetBoltPositions(part);
 
@@ -683,14 +683,14 @@ class PartExportRecord
                             {
                                 bounds = PolygonHelper.GetBoundingBox(ccPolygon.Points);
 
-                                temp2.X = bounds.maxX;
+                                newOrigin.X = bounds.maxX;
                                
 
                                 setPlane.End();
                                 globalX*=-1;
-                                setPlane.Begin(temp2, globalX, globalY);
+                                setPlane.Begin(newOrigin, globalX, globalY);
                             }
-                            temp2.Z = part.GetSolid().MinimumPoint.Z;                            
+                            newOrigin.Z = part.GetSolid().MinimumPoint.Z;                            
 
                         }
                         setPlane.End();
@@ -698,11 +698,11 @@ class PartExportRecord
                         if (!(solutionFound))
                         {
                             bounds = PolygonHelper.GetBoundingBox(ccPolygon.Points);
-                            temp2.Y = bounds.maxY;
-                            temp2.Z = part.GetSolid().MaximumPoint.Z;
+                            newOrigin.Y = bounds.maxY;
+                            newOrigin.Z = part.GetSolid().MaximumPoint.Z;
                             globalY*=-1;
 
-                            setPlane.Begin(temp2, globalX, globalY);
+                            setPlane.Begin(newOrigin, globalX, globalY);
                             PolygonHelper.GetBoltPositions(part);
 
                             solutionFound = PolygonHelper.CheckBoltAlignment(part, bolts, out flipY, out flipX, out swapAxes);
@@ -716,8 +716,8 @@ class PartExportRecord
                                 globalX = globalY;
                                 globalY = temp3;
 
-                                setPlane.Begin(temp2, globalX, globalY);
-                                temp2.Z = part.GetSolid().MinimumPoint.Z;
+                                setPlane.Begin(newOrigin, globalX, globalY);
+                                newOrigin.Z = part.GetSolid().MinimumPoint.Z;
                                 PolygonHelper.GetBoltPositions(part);
 
                                 solutionFound = PolygonHelper.CheckBoltAlignment(part, bolts, out flipY, out flipX, out swapAxes);
@@ -725,21 +725,21 @@ class PartExportRecord
                                 if (!(solutionFound))
                                 {
                                     bounds = PolygonHelper.GetBoundingBox(ccPolygon.Points);
-                                    temp2.X = bounds.maxX;
-                                    temp2.Y = bounds.maxY;
+                                    newOrigin.X = bounds.maxX;
+                                    newOrigin.Y = bounds.maxY;
 
                                     setPlane.End();
                                     globalX*=-1;
                                     globalY*=-1;
-                                    setPlane.Begin(temp2, globalX, globalY);
+                                    setPlane.Begin(newOrigin, globalX, globalY);
                                 }
                                 else if (flipY)
                                 {
                                     bounds = PolygonHelper.GetBoundingBox(ccPolygon.Points);
-                                    temp2.Y = bounds.maxY;
+                                    newOrigin.Y = bounds.maxY;
 
                                     setPlane.End();
-                                    setPlane.Begin(temp2, globalX, globalY);
+                                    setPlane.Begin(newOrigin, globalX, globalY);
 
                                     PolygonHelper.GetBoltPositions(part); 
 
@@ -748,12 +748,12 @@ class PartExportRecord
                                 else if (flipX)
                                 {
                                     bounds = PolygonHelper.GetBoundingBox(ccPolygon.Points);
-                                    temp2.X = bounds.maxX;
+                                    newOrigin.X = bounds.maxX;
 
                                     setPlane.End();
                                     globalX*=-1;
-                                    setPlane.Begin(temp2, globalX, globalY);
-                                    temp2.Z = part.GetSolid().MinimumPoint.Z;
+                                    setPlane.Begin(newOrigin, globalX, globalY);
+                                    newOrigin.Z = part.GetSolid().MinimumPoint.Z;
 
                                     PolygonHelper.GetBoltPositions(part);
 
@@ -763,7 +763,7 @@ class PartExportRecord
                             setPlane.End();
                         }
                         
-                        Origin = temp2;
+                        Origin = newOrigin;
                     }
                 }                
             }
@@ -778,54 +778,54 @@ class PartExportRecord
         this.AxisY.Normalize();
 
 
-        dict.Add(part.Identifier.ID.ToString(), this.PositionLabel);
-        erectionlist.Add(part.Identifier.ID);
+        positionMarks.Add(part.Identifier.ID.ToString(), this.PositionLabel);
+        exportedPartIds.Add(part.Identifier.ID);
     }
 
-    private bool MatchFileName(string pp, string folder,string ext, out string exceptCustomPartPosition)
+    private bool MatchFileName(string partPosition, string folder,string ext, out string exceptCustomPartPosition)
     {
         NcFileName = "";
         exceptCustomPartPosition = string.Empty;
 
-        //post file part pos is same as pp if no seperator translation occurs
-        string postfilePartPos = pp.Replace('_', '-');
+        //post file part pos is same as partPosition if no seperator translation occurs
+        string postfilePartPos = partPosition.Replace('_', '-');
 
-        if (pp != string.Empty)
+        if (partPosition != string.Empty)
         {
             //first search with just PP in the Tekla object as compare string
             string[] files;
 
-            files = MatchFullFileName(folder, pp + ext);
+            files = MatchFullFileName(folder, partPosition + ext);
 
             if (files.Length == 0)
                 files = MatchFullFileName(folder, postfilePartPos + ext);
 
             if (files.Length == 0)
-                files = MatchFullFileName(folder, pp + StringResources.GetString(4672) + ext);
+                files = MatchFullFileName(folder, partPosition + StringResources.GetString(4672) + ext);
 
             if (files.Length == 0)
                 files = MatchFullFileName(folder, postfilePartPos + StringResources.GetString(4672) + ext);
 
             if (files.Length == 0)
-                files = MatchFullFileName(folder, pp + StringResources.GetString(11807));
+                files = MatchFullFileName(folder, partPosition + StringResources.GetString(11807));
 
             if (files.Length == 0)
                 files = MatchFullFileName(folder, postfilePartPos + StringResources.GetString(11807));
 
             if (files.Length == 0)
-                files = MatchFullFileName(folder, pp + StringResources.GetString(4733));
+                files = MatchFullFileName(folder, partPosition + StringResources.GetString(4733));
 
             if (files.Length == 0)
                 files = MatchFullFileName(folder, postfilePartPos + StringResources.GetString(4733));
 
             if (files.Length == 0)
-                files = MatchFullFileName(folder, pp + StringResources.GetString(4731));
+                files = MatchFullFileName(folder, partPosition + StringResources.GetString(4731));
 
             if (files.Length == 0)
                 files = MatchFullFileName(folder, postfilePartPos + StringResources.GetString(4731));
 
             if (files.Length == 0)
-                files = MatchFullFileName(folder, pp + StringResources.GetString(4721));
+                files = MatchFullFileName(folder, partPosition + StringResources.GetString(4721));
 
             if (files.Length == 0)
                 files = MatchFullFileName(folder, postfilePartPos + StringResources.GetString(4721));
@@ -863,7 +863,7 @@ class PartExportRecord
         return files;
     }
     
-    private Constants.ArcPolygon ReadNCFile(string p, out double length, out double width, out Constants.ArcPolygon outTemp, 
+    private Constants.ArcPolygon ReadNCFile(string filePath, out double length, out double width, out Constants.ArcPolygon exceptArcPoints, 
         out bool isTrimTop, out double thickness)
     {
         //add a empty polygon to prevent null refference exception
@@ -890,7 +890,7 @@ class PartExportRecord
         Polygon polygonWitoutArc= new Polygon();
 
         Polygon except_poly= new Polygon();
-        outTemp = new Constants.ArcPolygon();
+        exceptArcPoints = new Constants.ArcPolygon();
         List<double> except_arcPointList = new List<double>();
         List<int> except_arcPointIndex = new List<int>();
         Polygon except_polygonWitoutArc = new Polygon();
@@ -903,11 +903,11 @@ class PartExportRecord
         bool isPrimaryFile = false;
         bool isProfileRotated = true;
 
-        StreamReader SR = null;
+        StreamReader reader = null;
         try
         {
-            SR = new StreamReader(p);
-            while ((line = SR.ReadLine()) != null)
+            reader = new StreamReader(filePath);
+            while ((line = reader.ReadLine()) != null)
             {
                 counter++;
 
@@ -944,13 +944,13 @@ class PartExportRecord
                     bool firstLine = true;
                     double x = 0;
                     double y = 0;
-                    int base0 = 2;
+                    int arcFieldIndex = 2;
                     double arc = 0;
                     bool isExceptProfile= false;
                     string arcWitInLength = string.Empty;
                     double prevArc = 0;
 
-                    while ((line = SR.ReadLine()) != null)
+                    while ((line = reader.ReadLine()) != null)
                     {
                         counter++;
 
@@ -980,7 +980,7 @@ class PartExportRecord
                                 Double.TryParse(lines[2].Substring(0, lines[2].Length - 1), out y);
                             
                             firstLine = false;
-                            base0 = 3;
+                            arcFieldIndex = 3;
                         }
                         else
                         {
@@ -1002,15 +1002,15 @@ class PartExportRecord
                                     except_polygonWitoutArc.Points.Add(new Point(x, y));
 
                             }
-                            base0 = 2;
+                            arcFieldIndex = 2;
                         }                        
                         
                         if (isProfileRotated)
                         {
                             if (!isExceptProfile)
                             {
-                                lines[base0] = lines[base0].Replace('.', originalDecimalSeprator);
-                                Double.TryParse(lines[base0], out arc);
+                                lines[arcFieldIndex] = lines[arcFieldIndex].Replace('.', originalDecimalSeprator);
+                                Double.TryParse(lines[arcFieldIndex], out arc);
 
                                 if (pelnovel.Compare.NZ(arc))
                                 {
@@ -1038,8 +1038,8 @@ class PartExportRecord
                             }
                             else
                             {
-                               lines[base0] = lines[base0].Replace('.', originalDecimalSeprator);
-                               Double.TryParse(lines[base0], out arc);
+                               lines[arcFieldIndex] = lines[arcFieldIndex].Replace('.', originalDecimalSeprator);
+                               Double.TryParse(lines[arcFieldIndex], out arc);
 
                                 if (pelnovel.Compare.NZ(arc))
                                 {
@@ -1075,9 +1075,9 @@ class PartExportRecord
                 }
                 if (line != string.Empty && line.Split(delimiterChars, StringSplitOptions.RemoveEmptyEntries)[0] == StringResources.GetString(4704))
                 {
-                    double xx = 0, yy = 0, thickness_ = 0;
+                    double xx = 0, yy = 0, diameter = 0;
 
-                    while ((line = SR.ReadLine()) != null)
+                    while ((line = reader.ReadLine()) != null)
                     {
                         counter++;
                         string[] tempExceptLine = line.Split(delimiterChars, StringSplitOptions.RemoveEmptyEntries);
@@ -1094,7 +1094,7 @@ class PartExportRecord
                             Double.TryParse(tempExceptLine[2].Substring(0, tempExceptLine[2].Length - 1), out yy);
 
                         tempExceptLine[3] = tempExceptLine[3].Replace('.', originalDecimalSeprator);
-                        Double.TryParse(tempExceptLine[3], out thickness_);
+                        Double.TryParse(tempExceptLine[3], out diameter);
                         if (tempExceptLine.Length > 5)
                         {
                             //In case of swapped holes we need to shift the hole center
@@ -1105,16 +1105,16 @@ class PartExportRecord
                                 xx += displacement / 2;
                         }
                         if ((tempExceptLine[0] != StringResources.GetString(4710)) && (tempExceptLine[0] != StringResources.GetString(5021)))
-                            bolts.Add(new Point(xx, yy), thickness_);
+                            bolts.Add(new Point(xx, yy), diameter);
                         else
-                            except_bolts.Add(new Point(xx, yy), thickness_);
+                            except_bolts.Add(new Point(xx, yy), diameter);
                     }
                 }
                 if (line != string.Empty && line.Split(delimiterChars, StringSplitOptions.RemoveEmptyEntries)[0] == StringResources.GetString(5023))
                 {
                     double xx=0, yy=0;
 
-                    if ((line = SR.ReadLine()) != null)
+                    if ((line = reader.ReadLine()) != null)
                     {
                         counter++;
                         string[] tempExceptLine = line.Split(delimiterChars, StringSplitOptions.RemoveEmptyEntries);
@@ -1151,7 +1151,7 @@ class PartExportRecord
                 if (((polygon.Points.Count > 0) && !isPrimaryFile) || ((polygon.Points.Count > 0) &&(except_poly.Points.Count > 0)))
                     break;
             }
-            SR.Close();
+            reader.Close();
         }
         catch
         {
@@ -1159,8 +1159,8 @@ class PartExportRecord
         }
         finally
         {
-            if (SR != null)
-                SR.Close();
+            if (reader != null)
+                reader.Close();
         }
 
 
@@ -1174,23 +1174,23 @@ class PartExportRecord
         //i.e the file have both profiles
         if (except_poly.Points.Count>0)
         {
-            outTemp.polygon = except_poly;
-            outTemp.arcPointList = except_arcPointList;
-            outTemp.arcPointIndex = except_arcPointIndex ;
-            outTemp.bolts = except_bolts;
+            exceptArcPoints.polygon = except_poly;
+            exceptArcPoints.arcPointList = except_arcPointList;
+            exceptArcPoints.arcPointIndex = except_arcPointIndex ;
+            exceptArcPoints.bolts = except_bolts;
             PolygonHelper.RemoveCollinearPoints(ref except_polygonWitoutArc);
-            outTemp.polygonWithoutArc = except_polygonWitoutArc;
+            exceptArcPoints.polygonWithoutArc = except_polygonWitoutArc;
             
         }
         else
         {
-            outTemp.polygon = null;
-            outTemp.arcPointList = null;
-            outTemp.arcPointIndex = null;
-            outTemp.polygonWithoutArc = null;
+            exceptArcPoints.polygon = null;
+            exceptArcPoints.arcPointList = null;
+            exceptArcPoints.arcPointIndex = null;
+            exceptArcPoints.polygonWithoutArc = null;
         }
 
-        outTemp.bolts=except_bolts;
+        exceptArcPoints.bolts=except_bolts;
             
         System.Windows.Forms.Application.CurrentCulture= backUpculture;
         return arcPolygon;

@@ -26,10 +26,10 @@ class PartExporter
     private static bool replace;
     private static bool isAsked;
 
-    public PartExporter(Model model, PartWeldExporter eD, string path, CSLocalization csl)
+    public PartExporter(Model model, PartWeldExporter exportData, string path, CSLocalization csl)
     {
         this.model = model;
-        this.exportData = eD;
+        this.exportData = exportData;
         this.csl = csl;
         this.path = path;
         xsdError = "";
@@ -104,7 +104,7 @@ class PartExporter
         if (!Directory.Exists(pathDir))
             Directory.CreateDirectory(pathDir);
 
-        CultureInfo customCulture = new CultureInfo(System.Windows.Forms.Application.CurrentCulture.LCID);
+        CultureInfo originalCulture = new CultureInfo(System.Windows.Forms.Application.CurrentCulture.LCID);
         System.Windows.Forms.Application.CurrentCulture = CultureInfo.InvariantCulture;
 
         XmlWriterSettings settings = new XmlWriterSettings();
@@ -126,13 +126,13 @@ class PartExporter
                 w.WriteEndElement();
 
                 w.WriteStartElement("member");
-                WriteMiddleLineSegmentIdentification(w, this.exportData.DataBuilder.RootExport);
-                List<PartExportRecord> adjacentMembers = this.exportData.DataBuilder.ProfileExports;
+                WriteMiddleLineSegmentIdentification(w, this.exportData.DataBuilder.MainMemberIdentification);
+                List<PartExportRecord> adjacentMembers = this.exportData.DataBuilder.AdjacentMembersIdentification;
                 for (int i = 0; i < adjacentMembers.Count; i++)
                 {
                     WriteMiddleLineSegmentIdentification(w, adjacentMembers[i]);
                 }
-                List<PartExportRecord> childMembers = this.exportData.DataBuilder.PlateExports;
+                List<PartExportRecord> childMembers = this.exportData.DataBuilder.ChildMembersIdentification;
                 for (int i = 0; i < childMembers.Count; i++)
                 {
                     WriteMiddleLineSegmentIdentification(w, childMembers[i]);
@@ -141,10 +141,10 @@ class PartExporter
 
                 w.WriteStartElement("partDefinitions");
                 w.WriteStartElement(StringResources.GetString(1377));
-                List<WeldSeam> e = this.exportData.Seams;
-                for (int i = 0; i < e.Count; i++)
+                List<WeldSeam> seams = this.exportData.Seams;
+                for (int i = 0; i < seams.Count; i++)
                 {
-                    WriteContourSection(w, e[i]);
+                    WriteContourSection(w, seams[i]);
                 }
                 w.WriteEndElement();
                 w.WriteEndElement();
@@ -154,10 +154,10 @@ class PartExporter
                 w.Close();
             }
 
-            XmlDocument xsdDoc = new XmlDocument();
+            XmlDocument xmlDocument = new XmlDocument();
             using (StreamReader reader = new StreamReader(checkPath))
             {
-                xsdDoc.LoadXml(reader.ReadToEnd());
+                xmlDocument.LoadXml(reader.ReadToEnd());
             }
             if (CheckingCorrectness(checkPath))
             {
@@ -165,13 +165,13 @@ class PartExporter
                     csl.GetText("eBylaUspesnExprtovna") + StringResources.GetString(641) + csl.GetText("atKSouePrakee") + StringResources.GetString(2782) + this.exportData.WorkPart.Identifier.ID.ToString());
             }
         }
-        catch (Exception de)
+        catch (Exception exception)
         {
             MainDialog.logFile.AddEvent(Constants.eventTypes.ERROR, Path.GetFileName(checkPath) + StringResources.GetString(13906) +
-                csl.GetText("eNeBylaUspnExportovna") + StringResources.GetString(641) + csl.GetText("atKSouePrakee") + StringResources.GetString(2782) + this.exportData.WorkPart.Identifier.ID.ToString() + StringResources.GetString(15528) + de.Message);
+                csl.GetText("eNeBylaUspnExportovna") + StringResources.GetString(641) + csl.GetText("atKSouePrakee") + StringResources.GetString(2782) + this.exportData.WorkPart.Identifier.ID.ToString() + StringResources.GetString(15528) + exception.Message);
         }
 
-        System.Windows.Forms.Application.CurrentCulture = customCulture;
+        System.Windows.Forms.Application.CurrentCulture = originalCulture;
     }
 
     private string AddExtension(string path)
@@ -336,33 +336,33 @@ class PartExporter
         w.WriteAttributeString("z", Math.Round(point.Z, Constants.precision).ToString(CultureInfo.InvariantCulture));
     }
 
-    private void WriteContourSection(XmlWriter w, WeldSeam cS)
+    private void WriteContourSection(XmlWriter w, WeldSeam seam)
     {
         w.WriteStartElement("contourSection");
-        w.WriteAttributeString("name", cS.Name);
-        w.WriteAttributeString(StringResources.GetString(716), cS.Id);
-        w.WriteAttributeString("depth", cS.Size.ToString());
-        w.WriteAttributeString(StringResources.GetString(541), cS.Type);
+        w.WriteAttributeString("name", seam.Name);
+        w.WriteAttributeString(StringResources.GetString(716), seam.Id);
+        w.WriteAttributeString("depth", seam.Size.ToString());
+        w.WriteAttributeString(StringResources.GetString(541), seam.Type);
         int index_i = 0;
-        for (; index_i < cS.Segments.Count; index_i++)
+        for (; index_i < seam.Segments.Count; index_i++)
         {
-            ContourPath c = cS.Segments[index_i];
-            if (c.ring.Count == 0)
+            ContourPath contourPath = seam.Segments[index_i];
+            if (contourPath.intermittentPoints.Count == 0)
             {
                 w.WriteStartElement("contour");
-                for (int index_j = 0; index_j < c.status.Count; index_j++)
+                for (int index_j = 0; index_j < contourPath.contourPoints.Count; index_j++)
                 {
-                    Constants.ContourPoint cP = c.status[index_j];
+                    Constants.ContourPoint contourPoint = contourPath.contourPoints[index_j];
                     w.WriteComment("" + index_j);
                     w.WriteStartElement("point");
-                    WritePoint(w, cP.point);
+                    WritePoint(w, contourPoint.point);
                     w.WriteStartElement("surfaceVector");
-                    WritePoint(w, cP.surfaceVector1);
-                    w.WriteAttributeString("partID", cP.partID1);
+                    WritePoint(w, contourPoint.surfaceVector1);
+                    w.WriteAttributeString("partID", contourPoint.partID1);
                     w.WriteEndElement();
                     w.WriteStartElement("surfaceVector");
-                    WritePoint(w, cP.surfaceVector2);
-                    w.WriteAttributeString("partID", cP.partID2);
+                    WritePoint(w, contourPoint.surfaceVector2);
+                    w.WriteAttributeString("partID", contourPoint.partID2);
                     w.WriteEndElement();
                     w.WriteEndElement();
                 }
@@ -370,25 +370,25 @@ class PartExporter
             }
             else
             {
-                for (int index_k = 0; index_k < c.ring.Count; index_k++)
+                for (int index_k = 0; index_k < contourPath.intermittentPoints.Count; index_k++)
                 {
                     w.WriteStartElement("contour");
-                    for (int index_j = 0; index_j < c.ring[index_k].Count; index_j++)
+                    for (int index_j = 0; index_j < contourPath.intermittentPoints[index_k].Count; index_j++)
                     {
-                        Constants.ContourPoint cP = c.ring[index_k][index_j];
+                        Constants.ContourPoint contourPoint = contourPath.intermittentPoints[index_k][index_j];
                         w.WriteComment("" + index_j);
                         w.WriteStartElement("point");
-                        WritePoint(w, cP.point);
+                        WritePoint(w, contourPoint.point);
                         w.WriteStartElement("surfaceVector");
-                        WritePoint(w, cP.surfaceVector1);
-                        w.WriteAttributeString("partID", cP.partID1);
+                        WritePoint(w, contourPoint.surfaceVector1);
+                        w.WriteAttributeString("partID", contourPoint.partID1);
                         w.WriteEndElement();
                         w.WriteStartElement("surfaceVector");
-                        WritePoint(w, cP.surfaceVector2);
-                        w.WriteAttributeString("partID", cP.partID2);
+                        WritePoint(w, contourPoint.surfaceVector2);
+                        w.WriteAttributeString("partID", contourPoint.partID2);
                         w.WriteEndElement();
                         w.WriteEndElement();
-                        if ((index_j < (c.ring[index_k].Count - 1)) && (index_j % 2 != 0))
+                        if ((index_j < (contourPath.intermittentPoints[index_k].Count - 1)) && (index_j % 2 != 0))
                         {
                             w.WriteEndElement();
                             w.WriteStartElement("contour");
@@ -405,25 +405,25 @@ class PartExporter
 
     private bool CheckingCorrectness(string path)
     {
-        XmlSchemaSet xsdfile = new XmlSchemaSet();
-        XmlSchema xmlSchema = xsdfile.Add("", XmlReader.Create(new StringReader(Constants.xsdMarkup)));
-        IsValidGARVEFENXml(path, xsdfile);
-        bool n = true;
+        XmlSchemaSet schemaSet = new XmlSchemaSet();
+        schemaSet.Add("", XmlReader.Create(new StringReader(Constants.xsdMarkup)));
+        ValidateGARVEFENXml(path, schemaSet);
+        bool isValid = true;
         if (this.xsdError != string.Empty)
         {
-            n = false;
-            string er = Path.GetFileName(path) + StringResources.GetString(13906) + csl.GetText("eExportovnManchValidn") + StringResources.GetString(602) + csl.GetText(StringResources.GetString(599)) + StringResources.GetString(2782) + this.exportData.WorkPart.Name +
+            isValid = false;
+            string message = Path.GetFileName(path) + StringResources.GetString(13906) + csl.GetText("eExportovnManchValidn") + StringResources.GetString(602) + csl.GetText(StringResources.GetString(599)) + StringResources.GetString(2782) + this.exportData.WorkPart.Name +
                 StringResources.GetString(579) + csl.GetText("atKSouePrakee") + StringResources.GetString(2782) + this.exportData.WorkPart.Identifier.ID.ToString() + StringResources.GetString(636);
-            MainDialog.logFile.AddEvent(Constants.eventTypes.ERROR, er + this.xsdError);
+            MainDialog.logFile.AddEvent(Constants.eventTypes.ERROR, message + this.xsdError);
             this.xsdError = "";
         }
-        return n;
+        return isValid;
     }
 
-    private void IsValidGARVEFENXml(string xmlfilename, XmlSchemaSet sset)
+    private void ValidateGARVEFENXml(string xmlfilename, XmlSchemaSet schemaSet)
     {
         XmlSchema compiledSchema = null;
-        foreach (XmlSchema schema in sset.Schemas())
+        foreach (XmlSchema schema in schemaSet.Schemas())
         {
             compiledSchema = schema;
         }

@@ -126,7 +126,7 @@ class PartWeldExporter
 		foreach (BaseWeld curWeld in allWelds)
 		{
 			//New weld points list to get the points and combine them into one single Points collection
-			List<WeldSeam> curBasePoints = new List<WeldSeam>();
+			List<WeldSeam> weldSeams = new List<WeldSeam>();
 
 			curWeld.Select();
 			ArrayList weldGeometries = curWeld.GetWeldGeometries();
@@ -185,10 +185,10 @@ class PartWeldExporter
 						//If there is at least one point, check it
 						if (weldGeo.Polygons.Count > 0 && (weldGeo.Polygons[0] as Polygon).Points.Count > 0)
 						{
-							WeldSeam newStraight = new WeldSeam(curWeld, weldGeo, mainName, secondName,
+							WeldSeam weldSeam = new WeldSeam(curWeld, weldGeo, mainName, secondName,
 								weldGeo.Position == Tekla.Structures.Model.Welding.WeldSeamPositionEnum.WELD_POSITION_SYMMETRIC, ref weldPlane);
-							curBasePoints.Add(newStraight);
-							if (!chosenSolid) chosenSolid = newStraight.IsValid;
+							weldSeams.Add(weldSeam);
+							if (!chosenSolid) chosenSolid = weldSeam.HasClosePoints;
 						}
 					}
 				}
@@ -202,11 +202,11 @@ class PartWeldExporter
 					if (isMainPart) currentFacesCheck.AddRange(mainPartFaces);
 					else currentFacesCheck = GetFaces(curWeld.MainObject as Part, CurrentModel, true, Seams, weldMainPart, isMainPart, true);
 				}
-				List<Constants.FaceProperties> currentFacesS = GetFaces(secondaryPart, CurrentModel, false, curBasePoints, weldMainPart, isMainPart, chosenSolid);
-				List<Constants.FaceProperties> mainPartFacesCheck = CheckIfFaceHasArea(currentFacesCheck, curBasePoints, chosenSolid);
+				List<Constants.FaceProperties> secondaryPartFaces = GetFaces(secondaryPart, CurrentModel, false, weldSeams, weldMainPart, isMainPart, chosenSolid);
+				List<Constants.FaceProperties> mainPartFacesCheck = CheckIfFaceHasArea(currentFacesCheck, weldSeams, chosenSolid);
 
 				//If the weld is valid:
-				if (currentFacesS.Count > 0 && mainPartFacesCheck.Count > 0)
+				if (secondaryPartFaces.Count > 0 && mainPartFacesCheck.Count > 0)
 				{
 					//Get all segments of current main part's faces
 					List<List<Point>> currentFaceSegments;
@@ -220,27 +220,27 @@ class PartWeldExporter
 					}
 
 					//Set the data for contours
-					for (int k = 0; k < curBasePoints.Count; k++)
+					for (int k = 0; k < weldSeams.Count; k++)
 					{
-						List<Polygon> allPolygonsInBasePoint = curBasePoints[k].Polygons;
-						for (int o = 0; o < allPolygonsInBasePoint.Count; o++)
+						List<Polygon> seamPolygons = weldSeams[k].Polygons;
+						for (int o = 0; o < seamPolygons.Count; o++)
 						{
-							ContourPath curWSD = curBasePoints[k].Segments[o];
-							GetContourPoint(allPolygonsInBasePoint[o], currentFacesS, mainPartFacesCheck, secondaryPart, currentFaceSegments,
-								ref curWSD, weldMainPart, isMainPart);
-							curBasePoints[k].Segments[o] = curWSD;
+							ContourPath contourPath = weldSeams[k].Segments[o];
+							GetContourPoint(seamPolygons[o], secondaryPartFaces, mainPartFacesCheck, secondaryPart, currentFaceSegments,
+								ref contourPath, weldMainPart, isMainPart);
+							weldSeams[k].Segments[o] = contourPath;
 						}
 					}
 				}
 
-				Seams.AddRange(curBasePoints);
+				Seams.AddRange(weldSeams);
 			}
 		}
 	}
 
 	private List<Constants.FaceProperties> GetFaces(Part originalPart, Model model, bool goThroughAll, List<WeldSeam> newWeldPoints,
 		Part nativeMainPart, bool isMainPart,
-		bool sym = false)
+		bool usePlaneCutSolid = false)
 	{
 		//Instantiate the object to return.
 		List<Constants.FaceProperties> faces = new List<Constants.FaceProperties>();
@@ -249,11 +249,11 @@ class PartWeldExporter
 		//If the original main part isn't the main part of the prepared weld we're getting the points for,
 		//the faces of the main part of the weld are taken from the matching solid type.
 		List<List<Point>> partPoints = PartFacePoints;
-		if (sym) partPoints = PartFacePointsFull;
+		if (usePlaneCutSolid) partPoints = PartFacePointsFull;
 
 		if (!isMainPart && !goThroughAll)
 		{
-			if (sym)
+			if (usePlaneCutSolid)
 			{
 				partPoints = pelnovel.Intersect.GetPartFacesPoints(nativeMainPart, Solid.SolidCreationTypeEnum.PLANECUTTED);
 			}
@@ -271,7 +271,7 @@ class PartWeldExporter
 			List<Point> partFPoints = new List<Point>();
 			List<List<Point>> partPointsPass = new List<List<Point>>();
 			Solid originalSolid = originalPart.GetSolid();
-			if (sym) originalSolid = originalPart.GetSolid(Solid.SolidCreationTypeEnum.PLANECUTTED);
+			if (usePlaneCutSolid) originalSolid = originalPart.GetSolid(Solid.SolidCreationTypeEnum.PLANECUTTED);
 			ArrayList originalSolidSides = new ArrayList();
 			FaceEnumerator originalSolidFaceEnumerator = originalSolid.GetFaceEnumerator();
 
@@ -307,7 +307,7 @@ class PartWeldExporter
 					newProps.facePolygon = pelnovel.Geo.ConvertPolygon(partFPoints);
 
 					//Check whether to get all faces or only the compatible faces (with the check list)
-					if (goThroughAll || PolygonHelper.IsCoveredByGroups(newProps.facePolygon, newWeldPoints, originalSolidFace.Normal, sym))
+					if (goThroughAll || PolygonHelper.IsCoveredByGroups(newProps.facePolygon, newWeldPoints, originalSolidFace.Normal, usePlaneCutSolid))
 					{//If yes, check whether to check them against the original main part or not
 						if (!goThroughAll)
 						{
@@ -334,7 +334,7 @@ class PartWeldExporter
 		//Return the faces
 		return faces;
 	}
-	private List<Constants.FaceProperties> CheckIfFaceHasArea(List<Constants.FaceProperties> faces, List<WeldSeam> newWeldPoints, bool sym)
+	private List<Constants.FaceProperties> CheckIfFaceHasArea(List<Constants.FaceProperties> faces, List<WeldSeam> newWeldPoints, bool hasClosePoints)
 	{
 		//Instantiate the object to return.
 		List<Constants.FaceProperties> curFaces = new List<Constants.FaceProperties>();
@@ -343,7 +343,7 @@ class PartWeldExporter
 		for (int i = 0; i < faces.Count; i++)
 		{
 			//If the face can contribute at least a side to any of the weld points, add it to the list
-			if (PolygonHelper.IsCoveredByGroups(faces[i].facePolygon, newWeldPoints, faces[i].faceNormalVector, sym))
+			if (PolygonHelper.IsCoveredByGroups(faces[i].facePolygon, newWeldPoints, faces[i].faceNormalVector, hasClosePoints))
 			{
 				curFaces.Add(faces[i]);
 			}
@@ -358,13 +358,13 @@ class PartWeldExporter
 		ref ContourPath newContours, Part mainPart, bool isMainPart)
 	{
 		//Select the part to check
-		bool isSelected = secondaryPart.Select();
+		secondaryPart.Select();
 
-		Solid currentPartSolid = secondaryPart.GetSolid();
+		secondaryPart.GetSolid();
 
 		double offsetZ = 0.6;
 		List<List<Point>> faceSegments = PartFacePoints;
-		bool isPartLargerThanWidth = PolygonHelper.HasClosePoints(newContours.status);
+		bool isPartLargerThanWidth = PolygonHelper.HasClosePoints(newContours.contourPoints);
 		double offsetCorrection = 1;
 		if (isPartLargerThanWidth)
 		{
@@ -388,7 +388,7 @@ class PartWeldExporter
 		for (int q = 1; q < currentWeld.Points.Count; q++)
 		{
 			//If there is any length:
-			bool isCont = false;
+			bool found = false;
 
 			LineSegment currentWeldSegment = new LineSegment(currentWeld.Points[q - 1] as Point,
 				currentWeld.Points[q] as Point);
@@ -398,36 +398,36 @@ class PartWeldExporter
 			normalizedLine.Normalize();
 			if (pelnovel.Compare.GT(Distance.PointToPoint(currentWeldSegment.Point1, currentWeldSegment.Point2), Constants.minDistance))
 			{
-				currentWeldSegment.Point1 += (Point)(offsetZ * normalizedLine);
-				currentWeldSegment.Point2 -= (Point)(offsetZ * normalizedLine);
+				currentWeldSegment.Point1 += offsetZ * normalizedLine;
+				currentWeldSegment.Point2 -= offsetZ * normalizedLine;
 			}
 
 			if (currentPartFaces.Count == 1)
 			{
-				Constants.ContourPoint cpx = newContours.status[q];
-				cpx.surfaceVector1 = new Vector(currentPartFaces[0].faceNormalVector);
-				newContours.status[q] = cpx;
-				if (newContours.ring.Count > q)
+				Constants.ContourPoint contourPoint = newContours.contourPoints[q];
+				contourPoint.surfaceVector1 = new Vector(currentPartFaces[0].faceNormalVector);
+				newContours.contourPoints[q] = contourPoint;
+				if (newContours.intermittentPoints.Count > q)
 				{
-					for (int w = 0; w < newContours.ring[q].Count; w++)
+					for (int w = 0; w < newContours.intermittentPoints[q].Count; w++)
 					{
-						Constants.ContourPoint cpq = newContours.ring[q][w];
-						cpq.surfaceVector1 = new Vector(currentPartFaces[0].faceNormalVector);
-						newContours.ring[q][w] = cpq;
+						Constants.ContourPoint piecePoint = newContours.intermittentPoints[q][w];
+						piecePoint.surfaceVector1 = new Vector(currentPartFaces[0].faceNormalVector);
+						newContours.intermittentPoints[q][w] = piecePoint;
 					}
 				}
 				if (q == 1)
 				{
-					Constants.ContourPoint cpq = newContours.status[0];
-					cpq.surfaceVector1 = new Vector(currentPartFaces[0].faceNormalVector);
-					newContours.status[0] = cpq;
-					if (newContours.ring.Count > 0)
+					Constants.ContourPoint startPoint = newContours.contourPoints[0];
+					startPoint.surfaceVector1 = new Vector(currentPartFaces[0].faceNormalVector);
+					newContours.contourPoints[0] = startPoint;
+					if (newContours.intermittentPoints.Count > 0)
 					{
-						for (int w = 0; w < newContours.ring[0].Count; w++)
+						for (int w = 0; w < newContours.intermittentPoints[0].Count; w++)
 						{
-							Constants.ContourPoint cpe = newContours.ring[0][w];
-							cpe.surfaceVector1 = new Vector(currentPartFaces[0].faceNormalVector);
-							newContours.ring[0][w] = cpe;
+							Constants.ContourPoint piecePoint = newContours.intermittentPoints[0][w];
+							piecePoint.surfaceVector1 = new Vector(currentPartFaces[0].faceNormalVector);
+							newContours.intermittentPoints[0][w] = piecePoint;
 						}
 					}
 				}
@@ -459,7 +459,7 @@ class PartWeldExporter
 							PolygonHelper.IsSegmentOnFace(abovePolygon, currentWeldSegment, mainPartNormalVector, offsetCorrection, isPartLargerThanWidth, false))
 						{
 							//We found the surface vectors we needed
-							isCont = true;
+							found = true;
 
 							Vector offset1 = new Vector(offsetZ * currentNormal);
 							LineSegment newIntersect = new LineSegment(currentWeldSegment.Point1 + offset1, currentWeldSegment.Point2 + offset1);
@@ -469,34 +469,34 @@ class PartWeldExporter
 								newIntersect = new LineSegment(currentWeldSegment.Point1 + offset2, currentWeldSegment.Point2 + offset2);
 								if (IsSegmentFree(secondaryPart, currentFaceSegments, abovePolygon, offset2, newIntersect))
 								{
-									Constants.ContourPoint cp = newContours.status[q];
-									cp.surfaceVector1 = new Vector(currentNormal);
-									cp.surfaceVector2 = new Vector(mainPartNormalVector);
-									newContours.status[q] = cp;
-									if (newContours.ring.Count > q)
+									Constants.ContourPoint contourPoint = newContours.contourPoints[q];
+									contourPoint.surfaceVector1 = new Vector(currentNormal);
+									contourPoint.surfaceVector2 = new Vector(mainPartNormalVector);
+									newContours.contourPoints[q] = contourPoint;
+									if (newContours.intermittentPoints.Count > q)
 									{
-										for (int a = 0; a < newContours.ring[q].Count; a++)
+										for (int a = 0; a < newContours.intermittentPoints[q].Count; a++)
 										{
-											Constants.ContourPoint cpe = newContours.ring[q][a];
-											cpe.surfaceVector1 = new Vector(currentNormal);
-											cpe.surfaceVector2 = new Vector(mainPartNormalVector);
-											newContours.ring[q][a] = cpe;
+											Constants.ContourPoint piecePoint = newContours.intermittentPoints[q][a];
+											piecePoint.surfaceVector1 = new Vector(currentNormal);
+											piecePoint.surfaceVector2 = new Vector(mainPartNormalVector);
+											newContours.intermittentPoints[q][a] = piecePoint;
 										}
 									}
 									if (q == 1)
 									{
-										cp = newContours.status[0];
-										cp.surfaceVector1 = new Vector(currentNormal);
-										cp.surfaceVector2 = new Vector(mainPartNormalVector);
-										newContours.status[0] = cp;
-										if (newContours.ring.Count > 0)
+										contourPoint = newContours.contourPoints[0];
+										contourPoint.surfaceVector1 = new Vector(currentNormal);
+										contourPoint.surfaceVector2 = new Vector(mainPartNormalVector);
+										newContours.contourPoints[0] = contourPoint;
+										if (newContours.intermittentPoints.Count > 0)
 										{
-											for (int a = 0; a < newContours.ring[0].Count; a++)
+											for (int a = 0; a < newContours.intermittentPoints[0].Count; a++)
 											{
-												Constants.ContourPoint cpe = newContours.ring[0][a];
-												cpe.surfaceVector1 = new Vector(currentNormal);
-												cpe.surfaceVector2 = new Vector(mainPartNormalVector);
-												newContours.ring[0][a] = cpe;
+												Constants.ContourPoint piecePoint = newContours.intermittentPoints[0][a];
+												piecePoint.surfaceVector1 = new Vector(currentNormal);
+												piecePoint.surfaceVector2 = new Vector(mainPartNormalVector);
+												newContours.intermittentPoints[0][a] = piecePoint;
 											}
 										}
 									}
@@ -516,7 +516,7 @@ class PartWeldExporter
 			}
 
 			//If not found, take the nearest face of the part and look for a matching face of the other part:
-			if (!isCont)
+			if (!found)
 			{
 				//Get the face normal vector
 				Vector normalVector = partSideFace.faceNormalVector;
@@ -546,34 +546,34 @@ class PartWeldExporter
 								if (IsSegmentFree(secondaryPart, currentFaceSegments, abovePolygon, offset2, newIntersect))
 								{
 									//Set the vectors of all contour points
-									Constants.ContourPoint cpq = newContours.status[q];
-									cpq.surfaceVector1 = new Vector(normalVector);
-									cpq.surfaceVector2 = new Vector(mainPartNormalVector);
-									newContours.status[q] = cpq;
-									if (newContours.ring.Count > q)
+									Constants.ContourPoint contourPoint = newContours.contourPoints[q];
+									contourPoint.surfaceVector1 = new Vector(normalVector);
+									contourPoint.surfaceVector2 = new Vector(mainPartNormalVector);
+									newContours.contourPoints[q] = contourPoint;
+									if (newContours.intermittentPoints.Count > q)
 									{
-										for (int f = 0; f < newContours.ring[q].Count; f++)
+										for (int f = 0; f < newContours.intermittentPoints[q].Count; f++)
 										{
-											Constants.ContourPoint cpe = newContours.ring[q][f];
-											cpe.surfaceVector1 = new Vector(normalVector);
-											cpe.surfaceVector2 = new Vector(mainPartNormalVector);
-											newContours.ring[q][f] = cpe;
+											Constants.ContourPoint piecePoint = newContours.intermittentPoints[q][f];
+											piecePoint.surfaceVector1 = new Vector(normalVector);
+											piecePoint.surfaceVector2 = new Vector(mainPartNormalVector);
+											newContours.intermittentPoints[q][f] = piecePoint;
 										}
 									}
 									if (q == 1)
 									{
-										cpq = newContours.status[0];
-										cpq.surfaceVector1 = new Vector(normalVector);
-										cpq.surfaceVector2 = new Vector(mainPartNormalVector);
-										newContours.status[0] = cpq;
-										if (newContours.ring.Count > 0)
+										contourPoint = newContours.contourPoints[0];
+										contourPoint.surfaceVector1 = new Vector(normalVector);
+										contourPoint.surfaceVector2 = new Vector(mainPartNormalVector);
+										newContours.contourPoints[0] = contourPoint;
+										if (newContours.intermittentPoints.Count > 0)
 										{
-											for (int f = 0; f < newContours.ring[0].Count; f++)
+											for (int f = 0; f < newContours.intermittentPoints[0].Count; f++)
 											{
-												Constants.ContourPoint cpe = newContours.ring[0][f];
-												cpe.surfaceVector1 = new Vector(normalVector);
-												cpe.surfaceVector2 = new Vector(mainPartNormalVector);
-												newContours.ring[0][f] = cpe;
+												Constants.ContourPoint piecePoint = newContours.intermittentPoints[0][f];
+												piecePoint.surfaceVector1 = new Vector(normalVector);
+												piecePoint.surfaceVector2 = new Vector(mainPartNormalVector);
+												newContours.intermittentPoints[0][f] = piecePoint;
 											}
 										}
 									}
@@ -603,9 +603,9 @@ class PartWeldExporter
 		Vector direction = new Vector(baseSegment.Point2 - baseSegment.Point1);
 		double projection = direction.Dot(new Vector(lastPoint - baseSegment.Point1));
 		direction.Normalize();
-		Vector perpendicular = new Vector(lastPoint - (baseSegment.Point1 + (Point)(projection * direction)));
+		Vector perpendicular = new Vector(lastPoint - (baseSegment.Point1 + projection * direction));
 		perpendicular.Normalize();
-		Point planeAxisYPoint = new Point(baseSegment.Point1 + (Point)(1000d * perpendicular));
+		Point planeAxisYPoint = new Point(baseSegment.Point1 + 1000d * perpendicular);
 
 		pelnovel.SetPlane checkPlane = new pelnovel.SetPlane(CurrentModel);
 		checkPlane.Add(faceSegments);
@@ -643,7 +643,7 @@ class PartWeldExporter
 
 	private static bool CheckFaceIfCorner(Part mainPart, Model model, Constants.FaceProperties partSideFace, List<List<Point>> partPoints)
 	{
-		bool continueResult = false;
+		bool isCovered = false;
 
 		mainPart.Select();
 
@@ -665,9 +665,9 @@ class PartWeldExporter
 		Vector direction = new Vector(baseSegment.Point2 - baseSegment.Point1);
 		double projection = direction.Dot(new Vector(lastPoint - baseSegment.Point1));
 		direction.Normalize();
-		Vector perpendicular = new Vector(lastPoint - (baseSegment.Point1 + (Point)(projection * direction)));
+		Vector perpendicular = new Vector(lastPoint - (baseSegment.Point1 + projection * direction));
 		perpendicular.Normalize();
-		Point checkTop = new Point(baseSegment.Point1 + (Point)(1000d * perpendicular));
+		Point checkTop = new Point(baseSegment.Point1 + 1000d * perpendicular);
 
 		pelnovel.SetPlane compPlane = new pelnovel.SetPlane(model);
 		compPlane.Add(new Point[] { checkStart, checkEnd, checkTop });
@@ -678,24 +678,24 @@ class PartWeldExporter
 
 		//Go through all the sections of the main part in the plane of the face and check whether any of them covers the face
 		pelnovel.Intersect.PlaneSolidIntersect intersector = new pelnovel.Intersect.PlaneSolidIntersect(model);
-		ArrayList aa = intersector.PlaneIntersectPolygonsWithHoles(partPoints, checkStart, checkEnd, checkTop);
+		ArrayList intersections = intersector.PlaneIntersectPolygonsWithHoles(partPoints, checkStart, checkEnd, checkTop);
 
-		if (aa.Count > 0)
+		if (intersections.Count > 0)
 		{
-			ArrayList sections = aa[0] as ArrayList;
+			ArrayList sections = intersections[0] as ArrayList;
 			for (int q = 0; q < sections.Count; q++)
 			{
-				Polygon remadePolygon1 = PolygonHelper.CreatePolygon(sections[q] as ArrayList);
-				PolygonHelper.RemoveCollinearPoints(ref remadePolygon1);
+				Polygon sectionPolygon = PolygonHelper.CreatePolygon(sections[q] as ArrayList);
+				PolygonHelper.RemoveCollinearPoints(ref sectionPolygon);
 
-				if (remadePolygon1.Points.Count >= 3)
+				if (sectionPolygon.Points.Count >= 3)
 				{
-					continueResult = PolygonHelper.IsPolygonInside(remadePolygon1, remadePolygon, true);
+					isCovered = PolygonHelper.IsPolygonInside(sectionPolygon, remadePolygon, true);
 
-					if (continueResult)
+					if (isCovered)
 					{
 						//Check if the results are not valid (found in multiple times)
-						continueResult = PolygonHelper.IsIntersectionValid(remadePolygon1, remadePolygon, true);
+						isCovered = PolygonHelper.IsIntersectionValid(sectionPolygon, remadePolygon, true);
 						break;
 					}
 				}
@@ -704,6 +704,6 @@ class PartWeldExporter
 
 		compPlane.End();
 
-		return continueResult;
+		return isCovered;
 	}
 }

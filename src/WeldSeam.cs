@@ -15,7 +15,7 @@ class WeldSeam
     private string _type;
     private List<ContourPath> _segments;
     private List<Polygon> _polygons;
-    private bool _isValid;
+    private bool _hasClosePoints;
 
     #region getter and setter
     public string Name
@@ -48,10 +48,10 @@ class WeldSeam
         get { return _polygons; }
         protected set { _polygons = value; }
     }
-    public bool IsValid
+    public bool HasClosePoints
     {
-        get { return _isValid; }
-        protected set { _isValid = value; }
+        get { return _hasClosePoints; }
+        protected set { _hasClosePoints = value; }
     }
     #endregion
 
@@ -59,11 +59,12 @@ class WeldSeam
     /// Constructor for Seam
     /// </summary>
     /// <param name="weld">weld model object</param>
-    /// <param name="weldgeo">weld geometry</param>
-    /// <param name="dwg">string for drawing name</param>
-    /// <param name="pos">string for drawing position number</param>
+    /// <param name="weldGeometry">weld geometry</param>
+    /// <param name="mainPartLabel">label of the main part</param>
+    /// <param name="secondaryPartLabel">label of the secondary part</param>
     /// <param name="above">boolean if size above needed</param>
-    public WeldSeam(BaseWeld weld, WeldGeometry weldgeo, string dwg, string pos, bool above, ref SetPlane SKD)
+    /// <param name="plane">plane that moves the new points back at its end</param>
+    public WeldSeam(BaseWeld weld, WeldGeometry weldGeometry, string mainPartLabel, string secondaryPartLabel, bool above, ref SetPlane plane)
     {
         // select weld
         weld.Select();
@@ -71,9 +72,9 @@ class WeldSeam
         // seam counter for IDs in GARVEFEN reports
         Constants.seamCounter++;
         string nextSeamID = Constants.seamCounter.ToString();
-        string tmpID = Constants.seamIDstring;
-        tmpID = tmpID.Remove(tmpID.Length - nextSeamID.Length);
-        Id = tmpID + Constants.seamCounter.ToString();
+        string idPrefix = Constants.seamIDstring;
+        idPrefix = idPrefix.Remove(idPrefix.Length - nextSeamID.Length);
+        Id = idPrefix + Constants.seamCounter.ToString();
         string name = Constants.seamName;
         weld.GetUserProperty(StringResources.GetString(5016), ref name);
         Name = name;
@@ -87,15 +88,15 @@ class WeldSeam
 
         Type = Constants.SeamType[0];
         Segments = new List<ContourPath>();
-        ArrayList tmparr = weldgeo.Polygons;
+        ArrayList weldPolygons = weldGeometry.Polygons;
         Polygons = new List<Polygon>();
 
         // loop for polygons
-        for (int i = 0; i < tmparr.Count; i++)
+        for (int i = 0; i < weldPolygons.Count; i++)
         {
             // cast arraylist element to polygon
-            Polygon poly = tmparr[i] as Polygon;
-            SKD.Add(new Polygon[] { poly });
+            Polygon poly = weldPolygons[i] as Polygon;
+            plane.Add(new Polygon[] { poly });
             Polygons.Add(poly);
 
             // check if there are points in the polygon
@@ -104,13 +105,13 @@ class WeldSeam
             {
 
                 // create new part with parameters
-                ContourPath tmpPart = new ContourPath(poly, dwg, pos, weld, above, ref SKD);
+                ContourPath contourPath = new ContourPath(poly, mainPartLabel, secondaryPartLabel, weld, above, ref plane);
 
-                Segments.Add(tmpPart);
+                Segments.Add(contourPath);
 
-                if (!IsValid)
+                if (!HasClosePoints)
                 {
-                    IsValid = PolygonHelper.HasClosePoints(tmpPart.status);
+                    HasClosePoints = PolygonHelper.HasClosePoints(contourPath.contourPoints);
                 }
             }
         }
