@@ -234,8 +234,8 @@ namespace CS_GARVEFEN_Export_GALSANEX
             }
             else
             {
-                int height = GetWidthFromText(previewBtn.Text, previewBtn.Font, previewBtn.Padding.Top, 10);
-                previewBtn.Size = new Size((height < tbWidthWithoutM2) ? (tbWidthWithoutM2 + 2) : height, originalButton.Size.Height);  
+                int width = GetWidthFromText(previewBtn.Text, previewBtn.Font, previewBtn.Padding.Top, 10);
+                previewBtn.Size = new Size((width < tbWidthWithoutM2) ? (tbWidthWithoutM2 + 2) : width, originalButton.Size.Height);  
             }
             previewBtn.MouseDown += new MouseEventHandler(this.Button_MouseDown);
             _count_view++;

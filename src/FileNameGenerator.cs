@@ -15,9 +15,9 @@ namespace CS_GARVEFEN_Export_GALSANEX
         private string fileNameMaskPartsString = String.Empty;
         private int counter = 0;
 
-        public FileNameGenerator(Part _part, string fileNameMaskPartsString, int counter)
+        public FileNameGenerator(Part part, string fileNameMaskPartsString, int counter)
         {
-            part        = _part;
+            this.part = part;
             this.fileNameMaskPartsString = fileNameMaskPartsString;
             this.counter = counter;
         }
@@ -45,13 +45,13 @@ namespace CS_GARVEFEN_Export_GALSANEX
             return "";
         }
 
-        private string GetPropertyValueString(Part part, string str_comp, string property, int length)
+        private string GetPropertyValueString(Part part, string fileNamePart, string property, int length)
         {
             string txt = String.Empty;
-            switch (str_comp)
+            switch (fileNamePart)
             {
                 case Constants.FILE_NAME_PARTS_projectname:
-                        txt = (string)MainDialog.model.GetProjectInfo().Name;
+                        txt = MainDialog.model.GetProjectInfo().Name;
                     break;
 
                 case Constants.FILE_NAME_PARTS_part_name:
@@ -82,12 +82,12 @@ namespace CS_GARVEFEN_Export_GALSANEX
 
                 case Constants.FILE_NAME_PARTS_part_proporty:
                     {
-                        ArrayList llo = new ArrayList();
+                        ArrayList propertyNames = new ArrayList();
                         Hashtable props = new Hashtable();
                         props.Clear();
-                        llo.Add(property);
+                        propertyNames.Add(property);
 
-                        part.GetAllReportProperties(llo, llo, llo, ref props);
+                        part.GetAllReportProperties(propertyNames, propertyNames, propertyNames, ref props);
 
                         if (props.Count > 0)
                         {
@@ -104,7 +104,7 @@ namespace CS_GARVEFEN_Export_GALSANEX
                     break;
 
                 case Constants.FILE_NAME_PARTS_project_number:
-                        txt = (string)MainDialog.model.GetProjectInfo().ProjectNumber;
+                        txt = MainDialog.model.GetProjectInfo().ProjectNumber;
                     break;
 
                 case Constants.FILE_NAME_PARTS_reference_name:
@@ -167,10 +167,10 @@ namespace CS_GARVEFEN_Export_GALSANEX
                 {
                     var parts = fileNameMaskPart.Split(new char[] { ',' }).ToList();
                     {
-                        var prefixString = parts[0].Equals(Constants.FILE_NAME_PARTS_unused) ? String.Empty
+                        var fileNamePart = parts[0].Equals(Constants.FILE_NAME_PARTS_unused) ? String.Empty
                                                                                              : parts[0];
 
-                        string suffixString = parts[1].Equals(Constants.FILE_NAME_PARTS_unused) ? String.Empty
+                        string customText = parts[1].Equals(Constants.FILE_NAME_PARTS_unused) ? String.Empty
                                                                                                 : parts[1];
 
                         int maxLength = 0;
@@ -180,19 +180,19 @@ namespace CS_GARVEFEN_Export_GALSANEX
                         }
                         else
                         {
-                            var num = ExtractNumber(parts[2]);
-                            if (String.IsNullOrEmpty(num))
+                            var lengthIndex = ExtractNumber(parts[2]);
+                            if (String.IsNullOrEmpty(lengthIndex))
                             {
                                 maxLength = Int16.MaxValue;
                             }
                             else
                             {
-                                maxLength = String.IsNullOrEmpty(ExtractNumber(FileNameForm.cLength[Int32.Parse(num)])) ? Int16.MaxValue : Int32.Parse(ExtractNumber(FileNameForm.cLength[Int32.Parse(num)]));
+                                maxLength = String.IsNullOrEmpty(ExtractNumber(FileNameForm.cLength[Int32.Parse(lengthIndex)])) ? Int16.MaxValue : Int32.Parse(ExtractNumber(FileNameForm.cLength[Int32.Parse(lengthIndex)]));
                             }
                         }
 
-                        var getPropStr = GetPropertyValueString(part, prefixString, suffixString, maxLength);
-                        fileNameStringBuilder.Append(getPropStr);
+                        var propertyValue = GetPropertyValueString(part, fileNamePart, customText, maxLength);
+                        fileNameStringBuilder.Append(propertyValue);
                     }
                 }
             }

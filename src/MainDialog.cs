@@ -249,7 +249,7 @@ namespace CS_GARVEFEN_Export_GALSANEX
 
         private void btnSelect_Click(object sender, EventArgs e)
         {
-            string reset = string.Empty;
+            string startFolder = string.Empty;
 
             // if textbox is empty
             Boolean not_empty = (textBox10.Text != string.Empty);
@@ -259,11 +259,11 @@ namespace CS_GARVEFEN_Export_GALSANEX
             {
                 int length = textBox10.Text.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Length;
                 if (length != 0)
-                    reset = IO.Path.GetDirectoryName(textBox10.Text);
+                    startFolder = IO.Path.GetDirectoryName(textBox10.Text);
             }
 
             // look into model folder
-            this.SelectDirDialog.SelectedPath = IO.Path.Combine(model.GetInfo().ModelPath, reset);
+            this.SelectDirDialog.SelectedPath = IO.Path.Combine(model.GetInfo().ModelPath, startFolder);
             if (this.SelectDirDialog.ShowDialog() == DialogResult.OK)
             {
                 // set attribute value
@@ -281,7 +281,7 @@ namespace CS_GARVEFEN_Export_GALSANEX
         #region enable progress bar and export files
 
 
-        private void setlblfilename(string text)
+        private void SetStatusText(string text)
         {
             this.lblErrorMessage.Invoke(new MethodInvoker(delegate()
             { this.lblErrorMessage.Text = text; }));
@@ -331,13 +331,13 @@ namespace CS_GARVEFEN_Export_GALSANEX
 
                 // get selected parts        
                 Tekla.Structures.Model.UI.ModelObjectSelector selector = new Tekla.Structures.Model.UI.ModelObjectSelector();
-                setlblfilename(localization.GetText(StringResources.GetString(3365)));
+                SetStatusText(localization.GetText(StringResources.GetString(3365)));
 
                 progBarVal = 0;
 
                 ModelObjectEnumerator selectedObjects = selector.GetSelectedObjects();
 
-                Part openingPart;
+                Part selectedPart;
 
                 // used for count in filename
                 int partnameNumber = 1;
@@ -381,44 +381,44 @@ namespace CS_GARVEFEN_Export_GALSANEX
 
                     while (selectedObjects.MoveNext())
                     {
-                        openingPart = selectedObjects.Current as Part;
+                        selectedPart = selectedObjects.Current as Part;
 
                         listID = new List<int>();
 
-                        if (openingPart != null)
-                            ExportedParts.Add(openingPart);
+                        if (selectedPart != null)
+                            ExportedParts.Add(selectedPart);
                         progBarVal += (max / 2) / size;
                         worker.ReportProgress((int)progBarVal);
 
                         // main class where all handling will be done
-                        if (openingPart != null && !partIDList.Contains(openingPart.Identifier.ID))
+                        if (selectedPart != null && !partIDList.Contains(selectedPart.Identifier.ID))
                         {
                             found = true;
 
-                            PartWeldExporter headerObject = new PartWeldExporter(openingPart, model, ref listID);
+                            PartWeldExporter exportData = new PartWeldExporter(selectedPart, model, ref listID);
 
-                            if (headerObject.Seams.Count > 0 && headerObject.DataBuilder.HandledWeldIds.Count > 0)
+                            if (exportData.Seams.Count > 0 && exportData.DataBuilder.HandledWeldIds.Count > 0)
                             {
-                                if (!partIDList.Contains(headerObject.WorkPart.Identifier.ID))
+                                if (!partIDList.Contains(exportData.WorkPart.Identifier.ID))
                                 {
                                     if (createNCFiles)
-                                        filename = headerObject.DataBuilder.outputFolder;
+                                        filename = exportData.DataBuilder.outputFolder;
 
                                     // here it is exported
-                                    PartExporter file = new PartExporter(model, headerObject, filename, localization);
+                                    PartExporter exporter = new PartExporter(model, exportData, filename, localization);
 
-                                    file.UpdateExportPath(headerObject.WorkPart, FillAttributeList(), partnameNumber);
+                                    exporter.UpdateExportPath(exportData.WorkPart, FillAttributeList(), partnameNumber);
 
-                                    file.WriteXmlFile(PolygonHelper.GetAttributeProperties(listBoxItems, headerObject.WorkPart, model));
+                                    exporter.WriteXmlFile(PolygonHelper.GetAttributeProperties(listBoxItems, exportData.WorkPart, model));
 
                                     partnameNumber++;
-                                    partIDList.Add(headerObject.WorkPart.Identifier.ID);
+                                    partIDList.Add(exportData.WorkPart.Identifier.ID);
                                 }
                             }
                             else
                             {
                                 logFile.AddEvent(Constants.eventTypes.WARNING, localization.GetText(StringResources.GetString(2746)) + StringResources.GetString(2782) +
-                                    localization.GetText(StringResources.GetString(2778)) + StringResources.GetString(2782) + openingPart.Identifier.ID.ToString() + StringResources.GetString(15528));
+                                    localization.GetText(StringResources.GetString(2778)) + StringResources.GetString(2782) + selectedPart.Identifier.ID.ToString() + StringResources.GetString(15528));
                             }
                         }
 
@@ -484,7 +484,7 @@ namespace CS_GARVEFEN_Export_GALSANEX
             if (e.Cancelled)
                 progressBarExport.Value = 0;
 
-            setlblfilename(localization.GetText(StringResources.GetString(2797)));
+            SetStatusText(localization.GetText(StringResources.GetString(2797)));
         }
         #endregion
         #endregion
@@ -633,7 +633,7 @@ namespace CS_GARVEFEN_Export_GALSANEX
         }
 
         // swap two entries of the string
-        private void MoveStringDown(TextBox tb, int index1, int index2)
+        private void SwapStringEntries(TextBox tb, int index1, int index2)
         {
             if (listBoxItems != "")
             {
@@ -728,11 +728,11 @@ namespace CS_GARVEFEN_Export_GALSANEX
             else if (index == 24)
             {
                 // attribute dialog with name, type and value
-                AtributeDialog dialogDistance = new AtributeDialog(this, localization);
+                AtributeDialog attributeDialog = new AtributeDialog(this, localization);
 
-                if (dialogDistance.ShowDialog(this) == System.Windows.Forms.DialogResult.OK)
+                if (attributeDialog.ShowDialog(this) == System.Windows.Forms.DialogResult.OK)
                 {
-                    Constants.AttributeProperties atrProperties = dialogDistance.GetAttributeData();
+                    Constants.AttributeProperties atrProperties = attributeDialog.GetAttributeData();
 
                     // is selected
                     if (atrProperties.type < 0)
@@ -767,7 +767,7 @@ namespace CS_GARVEFEN_Export_GALSANEX
             // not infimum of the listbox
             if (selected > minvalue)
             {
-                MoveStringDown(tb, lb.SelectedIndex, lb.SelectedIndex - 1);
+                SwapStringEntries(tb, lb.SelectedIndex, lb.SelectedIndex - 1);
 
                 //swap
                 object temp = lb.Items[lb.SelectedIndex];
@@ -788,7 +788,7 @@ namespace CS_GARVEFEN_Export_GALSANEX
             // not supremum of the listbox
             if (selected < maxvalue)
             {
-                MoveStringDown(tb, lb.SelectedIndex, lb.SelectedIndex + 1);
+                SwapStringEntries(tb, lb.SelectedIndex, lb.SelectedIndex + 1);
 
                 //swap
                 object temp = lb.Items[lb.SelectedIndex];
@@ -932,14 +932,14 @@ namespace CS_GARVEFEN_Export_GALSANEX
         {
             // each hidden line holds up to 80 characters, unused lines are emptied
             TextBox[] seamTextBoxes = new TextBox[] { textBox0, textBox1, textBox2, textBox3, textBox4, textBox5, textBox6 };
-            int b = 80;
+            int lineLength = 80;
 
             for (int i = 0; i < seamTextBoxes.Length; i++)
             {
-                int a = i * b;
+                int startIndex = i * lineLength;
                 string text = "";
-                if (a < listBoxItems.Length)
-                    text = listBoxItems.Substring(a, Math.Min(b, listBoxItems.Length - a));
+                if (startIndex < listBoxItems.Length)
+                    text = listBoxItems.Substring(startIndex, Math.Min(lineLength, listBoxItems.Length - startIndex));
 
                 seamTextBoxes[i].Text = text;
                 SetAttributeValue(seamTextBoxes[i], text);
@@ -978,7 +978,7 @@ namespace CS_GARVEFEN_Export_GALSANEX
         /// <returns></returns>
         private Boolean CheckNCFolderExisting()
         {
-            Boolean ExistProfFolder = false;
+            Boolean folderExists = false;
             String[] finalAllNCFolders = null;
 
             profileFolder = GetAttributeValue<string>(txtProfilePath);
@@ -990,9 +990,9 @@ namespace CS_GARVEFEN_Export_GALSANEX
                 String[] allFolders = IO.Directory.GetDirectories(model.GetInfo().ModelPath);
                 for (int i = 0; i < allFolders.Length; i++)
                 {
-                    String[] pFolders = IO.Directory.GetFiles(allFolders[i], StringResources.GetString(2577));
-                    String[] pFolders2 = IO.Directory.GetFiles(allFolders[i], StringResources.GetString(2572));
-                    if (pFolders.Length > 0 || pFolders2.Length > 0)
+                    String[] nc1Files = IO.Directory.GetFiles(allFolders[i], StringResources.GetString(2577));
+                    String[] ncFiles = IO.Directory.GetFiles(allFolders[i], StringResources.GetString(2572));
+                    if (nc1Files.Length > 0 || ncFiles.Length > 0)
                         allNCFolders.Add(allFolders[i]);
                 }
             }
@@ -1026,26 +1026,26 @@ namespace CS_GARVEFEN_Export_GALSANEX
                         finalAllNCFolders = IO.Directory.GetDirectories(model.GetInfo().ModelPath, StringResources.GetString(2619), IO.SearchOption.TopDirectoryOnly);
                 }
                 else
-                    ExistProfFolder = true;
+                    folderExists = true;
             }
             // if folder is found work with that
             if (finalAllNCFolders != null && finalAllNCFolders.Length > 0)
             {
                 profileFolder = finalAllNCFolders[0];
-                ExistProfFolder = true;
+                folderExists = true;
             }
             // else work with the folders holding NC files
-            else if (!ExistProfFolder && allNCFolders.Count > 0)
+            else if (!folderExists && allNCFolders.Count > 0)
             {
                 profileFolder = allNCFolders[0];
-                ExistProfFolder = true;
+                folderExists = true;
             }
 
-            if (!ExistProfFolder)
-                return ExistProfFolder;
+            if (!folderExists)
+                return folderExists;
 
             // profile path has been found, proceed with the plate folder
-            ExistProfFolder = false;
+            folderExists = false;
             finalAllNCFolders = null;
             plateFolder = GetAttributeValue<string>(txtPlatePath);
 
@@ -1078,14 +1078,14 @@ namespace CS_GARVEFEN_Export_GALSANEX
                         finalAllNCFolders = IO.Directory.GetDirectories(model.GetInfo().ModelPath, StringResources.GetString(2650), IO.SearchOption.TopDirectoryOnly);
                 }
                 else
-                    ExistProfFolder = true;
+                    folderExists = true;
             }
 
             // if folder is found work with that
             if (finalAllNCFolders != null && finalAllNCFolders.Length > 0)
             {
                 plateFolder = finalAllNCFolders[0];
-                ExistProfFolder = true;
+                folderExists = true;
             }
 
             profileExtension = GetAttributeValue<string>(txtNCExtProf);
@@ -1095,13 +1095,13 @@ namespace CS_GARVEFEN_Export_GALSANEX
             checkExtension(ref plateExtension);
 
             // if the plate folder is not found, use the folder holding NC files
-            if (!ExistProfFolder && allNCFolders.Count > 0)
+            if (!folderExists && allNCFolders.Count > 0)
             {
                 plateFolder = allNCFolders[0];
-                ExistProfFolder = true;
+                folderExists = true;
             }
 
-            return ExistProfFolder;
+            return folderExists;
         }
 
         private static void checkExtension(ref string extension)

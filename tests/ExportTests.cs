@@ -108,23 +108,23 @@ namespace Tests
             {
                 while (selectedObjects.MoveNext())
                 {
-                    Part openingPart = selectedObjects.Current as Part;
-                    exportedParts.Add(openingPart);
-                    if (openingPart == null || partIDList.Contains(openingPart.Identifier.ID))
+                    Part selectedPart = selectedObjects.Current as Part;
+                    exportedParts.Add(selectedPart);
+                    if (selectedPart == null || partIDList.Contains(selectedPart.Identifier.ID))
                         continue;
                     List<int> listID = new List<int>();
-                    PartWeldExporter headerObject = new PartWeldExporter(openingPart, model, ref listID);
-                    if (headerObject.Seams.Count > 0 && headerObject.DataBuilder.HandledWeldIds.Count > 0)
+                    PartWeldExporter exportData = new PartWeldExporter(selectedPart, model, ref listID);
+                    if (exportData.Seams.Count > 0 && exportData.DataBuilder.HandledWeldIds.Count > 0)
                     {
-                        if (!partIDList.Contains(headerObject.WorkPart.Identifier.ID))
+                        if (!partIDList.Contains(exportData.WorkPart.Identifier.ID))
                         {
                             if (createNCFiles)
-                                filename = headerObject.DataBuilder.outputFolder;
-                            PartExporter file = new PartExporter(model, headerObject, filename, localization);
-                            file.UpdateExportPath(headerObject.WorkPart, mask, partnameNumber);
-                            file.WriteXmlFile(PolygonHelper.GetAttributeProperties(listBoxItems, headerObject.WorkPart, model));
+                                filename = exportData.DataBuilder.outputFolder;
+                            PartExporter exporter = new PartExporter(model, exportData, filename, localization);
+                            exporter.UpdateExportPath(exportData.WorkPart, mask, partnameNumber);
+                            exporter.WriteXmlFile(PolygonHelper.GetAttributeProperties(listBoxItems, exportData.WorkPart, model));
                             partnameNumber++;
-                            partIDList.Add(headerObject.WorkPart.Identifier.ID);
+                            partIDList.Add(exportData.WorkPart.Identifier.ID);
                         }
                     }
                 }
