@@ -182,11 +182,11 @@ namespace pelnovel
 
             double rebarDiameter = Geo.GetDistanceBeetveenTwoPoints3D(smallestPoint1, biggestPoint1);
             Point rebarBendingCenter = Geo.GetCenterPoint3D(smallestPoint1, biggestPoint1);
-            Point pointOnTheDiagonalMoved = new Point(rebarBendingCenter + (Point)(rebarNormal * rebarDiameter));
+            Point pointOnTheDiagonalMoved = new Point(rebarBendingCenter + rebarNormal * rebarDiameter);
 
-            LineSegment longestLine = new LineSegment(pointOnTheDiagonalMoved, rebarBendingCenter - (Point)(rebarNormal * rebarDiameter));
-            Point intersectionPointOnLine1 = Intersect.RayToPlaneIntersection3D(rebarBendingCenter + (Point)rebarNormal, rebarNormal, rebarNormal, points.First(), false);
-            Point intersectionPointOnLine2 = Intersect.RayToPlaneIntersection3D(rebarBendingCenter + (Point)rebarNormal, rebarNormal, rebarNormal, points.Last(), false);
+            LineSegment longestLine = new LineSegment(pointOnTheDiagonalMoved, rebarBendingCenter - rebarNormal * rebarDiameter);
+            Point intersectionPointOnLine1 = Intersect.RayToPlaneIntersection3D(rebarBendingCenter + rebarNormal, rebarNormal, rebarNormal, points.First(), false);
+            Point intersectionPointOnLine2 = Intersect.RayToPlaneIntersection3D(rebarBendingCenter + rebarNormal, rebarNormal, rebarNormal, points.Last(), false);
             if (intersectionPointOnLine1 != null)
             {
                 longestLine.Point1 = intersectionPointOnLine1;

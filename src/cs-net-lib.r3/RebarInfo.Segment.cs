@@ -100,16 +100,16 @@ namespace pelnovel
             /// Adds the length of segment.
             /// </summary>
             /// <param name="segment1">The segment1.</param>
-            /// <param name="segment2">The segment2.</param>
+            /// <param name="length">The length to add.</param>
             /// <returns></returns>
-            public static Segment operator +(Segment segment1, double segment2)
+            public static Segment operator +(Segment segment1, double length)
             {
                 if (segment1 == null)
                 {
                     throw new ArgumentNullException();
                 }
 
-                return new Segment(segment1.Length + segment2, segment1.ToArray());
+                return new Segment(segment1.Length + length, segment1.ToArray());
             }
 
             /// <summary>
@@ -192,12 +192,12 @@ namespace pelnovel
                 int pointIndex = 0;
                 for (int i = 0; i < this.Count - 1; i++)
                 {
-                    double _linen =
+                    double length =
                         Geo.GetDistanceBeetveenTwoPoints3D(this[i], this[i + 1]);
-                    if (Compare.GT(_linen, max))
+                    if (Compare.GT(length, max))
                     {
                         pointIndex = i;
-                        max = _linen;
+                        max = length;
                     }
                 }
                 return firstPoint ? this[pointIndex] : this[pointIndex + 1];

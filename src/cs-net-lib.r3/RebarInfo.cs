@@ -61,7 +61,7 @@ namespace pelnovel
             IndexOfLongestSegment3D = 0;
             List<Point> points = Geometry.Shape.Points.Cast<Point>().ToList();
             List<Point> pointsNoHooks = null;
-            Tekla.Structures.Model.RebarGeometry pointsNoHooks2 = null;
+            Tekla.Structures.Model.RebarGeometry geometryNoHooks = null;
             //line segment
             LineSegment bendingLine = null;
             bool isHookReversed = false;
@@ -77,8 +77,8 @@ namespace pelnovel
                 try
                 {
                     e1.ToString();
-                    string _n1 = System.Text.RegularExpressions.Regex.Replace(NominalDiameter, StringResources.GetString(16054) + CultureInfo.InvariantCulture.NumberFormat.NumberDecimalSeparator + StringResources.GetString(16051), "");
-                    rebarDiameter = double.Parse(_n1, NumberStyles.Any, CultureInfo.InvariantCulture);
+                    string digits = System.Text.RegularExpressions.Regex.Replace(NominalDiameter, StringResources.GetString(16054) + CultureInfo.InvariantCulture.NumberFormat.NumberDecimalSeparator + StringResources.GetString(16051), "");
+                    rebarDiameter = double.Parse(digits, NumberStyles.Any, CultureInfo.InvariantCulture);
                 }
                 catch (Exception ee)
                 {
@@ -90,7 +90,7 @@ namespace pelnovel
             HandleUnevenReinforcement(geometryWithoutHooks,
                 ref points,
                 out pointsNoHooks,
-                out pointsNoHooks2,
+                out geometryNoHooks,
                 out bendingLine,
                 out isHookReversed,
                 out bendingAngle);
@@ -110,7 +110,7 @@ namespace pelnovel
 
             ForEach(segment => segment.Round(1));
 
-            HandleBendingDiagonals(pointsNoHooks, pointsNoHooks2, bendingLine, isHookReversed, bendingAngle);
+            HandleBendingDiagonals(pointsNoHooks, geometryNoHooks, bendingLine, isHookReversed, bendingAngle);
 
             AssignPreilminaryLengthFromPoints();
         }
@@ -430,7 +430,7 @@ namespace pelnovel
         /// <param name="geometryWithoutHooks">The geometry without hooks.</param>
         /// <param name="points">The points.</param>
         /// <param name="pointsNoHooks">The points no hooks.</param>
-        /// <param name="pointsNoHooks2">The geometry no hooks.</param>
+        /// <param name="geometryNoHooks">The geometry no hooks.</param>
         /// <param name="line">The bounding line.</param>
         /// <param name="isHookReversed"></param>
         /// <param name="angle"></param>
@@ -438,13 +438,13 @@ namespace pelnovel
             Tekla.Structures.Model.RebarGeometry geometryWithoutHooks,
             ref List<Point> points,
             out List<Point> pointsNoHooks,
-            out Tekla.Structures.Model.RebarGeometry pointsNoHooks2,
+            out Tekla.Structures.Model.RebarGeometry geometryNoHooks,
             out LineSegment line,
             out bool isHookReversed,
             out double angle)
         {
             pointsNoHooks = null;
-            pointsNoHooks2 = null;
+            geometryNoHooks = null;
             line = null;
             isHookReversed = false;
             angle = 0;
@@ -460,17 +460,17 @@ namespace pelnovel
             }
             if (isDiagonal) return;
             Point center = new Point(0, 0, 0);
-            pointsNoHooks2 = geometryWithoutHooks;
-            pointsNoHooks = Geo.ConvertPolygon(pointsNoHooks2);
-            this.Geometry = new RebarGeometry(this.Parent, pointsNoHooks2, pointsNoHooks2);
+            geometryNoHooks = geometryWithoutHooks;
+            pointsNoHooks = Geo.ConvertPolygon(geometryNoHooks);
+            this.Geometry = new RebarGeometry(this.Parent, geometryNoHooks, geometryNoHooks);
             Tuple<Point, Vector, Vector, double> boundingBoxCoordinates = GetBoundingBoxCoordinates(pointsNoHooks);
             Vector normalVector = boundingBoxCoordinates.Item3;
-            line = new LineSegment(boundingBoxCoordinates.Item1, boundingBoxCoordinates.Item1 + (Point)(boundingBoxCoordinates.Item2 * boundingBoxCoordinates.Item4));
+            line = new LineSegment(boundingBoxCoordinates.Item1, boundingBoxCoordinates.Item1 + boundingBoxCoordinates.Item2 * boundingBoxCoordinates.Item4);
             //if the second point of the bounding box is closer to the center of the coordinates system, then swap the points
             if (Compare.LT(Geo.GetDistanceBeetveenTwoPoints3D(center, line.Point2), Geo.GetDistanceBeetveenTwoPoints3D(center, line.Point1)))
             {
                 boundingBoxCoordinates = new Tuple<Point, Vector, Vector, double>(line.Point2, boundingBoxCoordinates.Item2 * -1, boundingBoxCoordinates.Item3, boundingBoxCoordinates.Item4);
-                line = new LineSegment(boundingBoxCoordinates.Item1, boundingBoxCoordinates.Item1 + (Point)(boundingBoxCoordinates.Item2 * boundingBoxCoordinates.Item4));
+                line = new LineSegment(boundingBoxCoordinates.Item1, boundingBoxCoordinates.Item1 + boundingBoxCoordinates.Item2 * boundingBoxCoordinates.Item4);
             }
 
             if (Compare.NE(boundingBoxCoordinates.Item2.Z, 0))
@@ -484,7 +484,7 @@ namespace pelnovel
                 }
                 else
                 {
-                    angle = Geo.GetAngle3D(center, ptZ1, ptZ2) * (180 / Math.PI);
+                    angle = Geo.GetAngle3D(center, ptZ1, ptZ2) * Constants.RAD_TO_DEG;
                 }
 
                 if (Compare.LT(ptZ2.Z, ptZ1.Z))
@@ -493,10 +493,10 @@ namespace pelnovel
                 }
             }
 
-            Point ptTmp1 = boundingBoxCoordinates.Item1 - (Point)(normalVector * (double)parent.RadiusValues[0]);
+            Point ptTmp1 = boundingBoxCoordinates.Item1 - normalVector * (double)parent.RadiusValues[0];
             Vector tmpVector = boundingBoxCoordinates.Item2.Cross(normalVector);
             tmpVector.Normalize();
-            Point ptTmp2 = ptTmp1 + (Point)tmpVector;
+            Point ptTmp2 = ptTmp1 + tmpVector;
 
             if (Compare.LT(Geo.GetDistanceBeetveenTwoPoints3D(center, ptTmp2), Geo.GetDistanceBeetveenTwoPoints3D(center, ptTmp1)))
             {
@@ -521,11 +521,11 @@ namespace pelnovel
         /// Handles the geometry of the end hook.
         /// </summary>
         /// <param name="rebarPoints">The points.</param>
-        /// <param name="boundingBoxCoordinatesPoints">Determines whether the start and the end hook changed the geometry.</param>
-        private Point HandleLeftGeometry(List<Point> rebarPoints, Tuple<bool, bool> boundingBoxCoordinatesPoints)
+        /// <param name="hookChangesGeometry">Determines whether the start and the end hook changed the geometry.</param>
+        private Point HandleEndHook(List<Point> rebarPoints, Tuple<bool, bool> hookChangesGeometry)
         {
             Point returnValue = null;
-            if (!boundingBoxCoordinatesPoints.Item2) return returnValue;
+            if (!hookChangesGeometry.Item2) return returnValue;
             if (this.Count <= 1) return returnValue;
             SetPlane mSetPlane = new SetPlane(new Model());
             mSetPlane.Add(rebarPoints);
@@ -613,11 +613,11 @@ namespace pelnovel
         /// Handles the geometry of the start hook.
         /// </summary>
         /// <param name="rebarPoints">The points.</param>
-        /// <param name="boundingBoxCoordinatesPoints">Determines whether the start and the end hook changed the geometry.</param>
-        Point HandleRightPoints(List<Point> rebarPoints, Tuple<bool, bool> boundingBoxCoordinatesPoints)
+        /// <param name="hookChangesGeometry">Determines whether the start and the end hook changed the geometry.</param>
+        Point HandleStartHook(List<Point> rebarPoints, Tuple<bool, bool> hookChangesGeometry)
         {
             Point returnValue = null;
-            if (!boundingBoxCoordinatesPoints.Item1) return returnValue;
+            if (!hookChangesGeometry.Item1) return returnValue;
             if (Count <= 1) return returnValue;
             SetPlane mSetPlane = new SetPlane(new Model());
             mSetPlane.Add(rebarPoints);
@@ -708,9 +708,9 @@ namespace pelnovel
         /// <param name="points">The points.</param>
         private void HandleAndUpdatePoints(List<Point> points)
         {
-            Tuple<bool, bool> boundingBoxCoordinatesPoints = Geometry.UpdatePoints();
-            Point pt1 = HandleRightPoints(points, boundingBoxCoordinatesPoints);
-            Point pt2 = HandleLeftGeometry(points, boundingBoxCoordinatesPoints);
+            Tuple<bool, bool> hookChangesGeometry = Geometry.UpdatePoints();
+            Point pt1 = HandleStartHook(points, hookChangesGeometry);
+            Point pt2 = HandleEndHook(points, hookChangesGeometry);
             if (Count - 2 == 1 && pt1 != null && pt2 != null)
             {
                 this[1].Length = Geo.GetDistanceBeetveenTwoPoints3D(pt1, pt2);
@@ -765,15 +765,15 @@ namespace pelnovel
                     nextVector.Normalize();
                     Vector backVector = new Vector(startPoint - endPoint);
                     backVector.Normalize();
-                    Vector bisector = new Vector((Point)nextVector + (Point)backVector);
+                    Vector bisector = new Vector(nextVector + backVector);
                     bisector.Normalize();
-                    double halfAngle = Geo.GetAngle3D(endPoint, endPoint + (Point)backVector, endPoint + (Point)bisector);
+                    double halfAngle = Geo.GetAngle3D(endPoint, endPoint + backVector, endPoint + bisector);
                     double shift = rebarDiameter / 2 / Math.Tan(halfAngle);
-                    endPoint += (Point)(direction * shift);
+                    endPoint += direction * shift;
                 }
                 else if (i < points.Count - 1)
                 {
-                    endPoint += (Point)(direction * (rebarDiameter / 2));
+                    endPoint += direction * (rebarDiameter / 2);
                 }
 
                 //if not first point and angle is greater then 90deg
@@ -800,15 +800,15 @@ namespace pelnovel
                     prevVector.Normalize();
                     Vector forwardVector = new Vector(endPoint - startPoint);
                     forwardVector.Normalize();
-                    Vector bisector = new Vector((Point)prevVector + (Point)forwardVector);
+                    Vector bisector = new Vector(prevVector + forwardVector);
                     bisector.Normalize();
-                    double halfAngle = Geo.GetAngle3D(startPoint, startPoint + (Point)forwardVector, startPoint + (Point)bisector);
+                    double halfAngle = Geo.GetAngle3D(startPoint, startPoint + forwardVector, startPoint + bisector);
                     double shift = rebarDiameter / 2 / Math.Tan(halfAngle);
-                    startPoint -= (Point)(direction * shift);
+                    startPoint -= direction * shift;
                 }
                 else if (i != 1)
                 {
-                    startPoint -= (Point)(direction * (rebarDiameter / 2));
+                    startPoint -= direction * (rebarDiameter / 2);
                 }
 
                 double length = Tekla.Structures.Geometry3d.Distance.PointToPoint(startPoint, endPoint);
@@ -818,7 +818,7 @@ namespace pelnovel
                 }
                 else
                 {
-                    lengths.Add(Math.Round(length, 2));
+                    lengths.Add(Math.Round(length, DECIMAL_DIGITS));
                 }
             }
             mSetPlane.End();
@@ -842,9 +842,9 @@ namespace pelnovel
             axisX1.Z = 0;
             Matrix rotationMatrix = MatrixFactory.Rotate(-(axisX1.GetAngleBetween(new Vector(1, 0, 0)) * Constants.RAD_TO_DEG) * Constants.DEG_TO_RAD * (axisX1.Y < 0 ? -1 : 1), new Vector(0, 0, 1000));
             //currentY
-            Point transformedPoint = rotationMatrix.Transform(new Point(0, 0, 0) + (Point)new Vector(0, 1000, 0));
+            Point transformedPoint = rotationMatrix.Transform(new Point(0, 0, 0) + new Vector(0, 1000, 0));
             //currentX
-            Point transformedPoint2 = rotationMatrix.Transform(new Point(0, 0, 0) + (Point)new Vector(1000, 0, 0));
+            Point transformedPoint2 = rotationMatrix.Transform(new Point(0, 0, 0) + new Vector(1000, 0, 0));
 
             Vector vectorY1 = new Vector(transformedPoint - new Point(0, 0, 0));
             Vector vectorX1 = new Vector(transformedPoint2 - new Point(0, 0, 0));
@@ -865,13 +865,13 @@ namespace pelnovel
                 Point nextPoint = points[i + 1];
 
                 double lastRotationXAngle = RotationXAngles[i - 1];
-                transformedPoint = MatrixFactory.Rotate(-lastRotationXAngle * Constants.DEG_TO_RAD, new Vector(1000, 0, 0)).Transform(new Point(0, 0, 0) + (Point)new Vector(0, 1000, 0));
+                transformedPoint = MatrixFactory.Rotate(-lastRotationXAngle * Constants.DEG_TO_RAD, new Vector(1000, 0, 0)).Transform(new Point(0, 0, 0) + new Vector(0, 1000, 0));
                 vectorY1 = new Vector(transformedPoint - new Point(0, 0, 0));
                 mSetPlane.Begin(new CoordinateSystem(currentPoint, new Vector(1000, 0, 0), vectorY1));
 
                 double lastBendingYAngle = BendingYAngles[i - 1];
 
-                axisX1 = new Vector(MatrixFactory.Rotate(lastBendingYAngle * Constants.DEG_TO_RAD, new Vector(0, 1000, 0)).Transform(new Point(0, 0, 0) + (Point)new Vector(1000, 0, 0)) - new Point(0, 0, 0));
+                axisX1 = new Vector(MatrixFactory.Rotate(lastBendingYAngle * Constants.DEG_TO_RAD, new Vector(0, 1000, 0)).Transform(new Point(0, 0, 0) + new Vector(1000, 0, 0)) - new Point(0, 0, 0));
 
                 mSetPlane.Begin(new CoordinateSystem(currentPoint, axisX1, new Vector(0, 1000, 0)));
                 CalculateRotationAngles(new LineSegment(currentPoint, nextPoint), ref rotationXAngle, ref bendingYAngle);
@@ -888,7 +888,7 @@ namespace pelnovel
                 mSetPlane2.Add(points);
                 mSetPlane2.Begin(Geo.GetCoordinateSystemFromPolygon(points));
 
-                RebarInfo.Segment maxarc = new RebarInfo.Segment();
+                RebarInfo.Segment longestSegment = new RebarInfo.Segment();
                 double max = double.MinValue;
                 for (int curveIndex = 1; curveIndex < points.Count; curveIndex++)
                 {
@@ -937,11 +937,11 @@ namespace pelnovel
                     }
                     else
                     {
-                        Add(new RebarInfo.Segment(Math.Round(length, 2), points[curveIndex - 1], points[curveIndex]));
+                        Add(new RebarInfo.Segment(Math.Round(length, DECIMAL_DIGITS), points[curveIndex - 1], points[curveIndex]));
                     }
-                    if (this[Count - 1] > maxarc)
+                    if (this[Count - 1] > longestSegment)
                     {
-                        maxarc = this[Count - 1];
+                        longestSegment = this[Count - 1];
                         IndexOfLongestSegment3D = curveIndex;
                     }
 
@@ -968,7 +968,7 @@ namespace pelnovel
             double max3d = double.MinValue;
             for (int i = 0; i < Count; i++)
             {
-                double _2d = Geo.GetDistanceBeetveenTwoPoints2D(this[i].MainPoint1, this[i].MainPoint2);
+                double length2d = Geo.GetDistanceBeetveenTwoPoints2D(this[i].MainPoint1, this[i].MainPoint2);
                 //select the longest line
                 if (Compare.GT(this[i].Length, max3d))
                 {
@@ -976,9 +976,9 @@ namespace pelnovel
                     IndexOfLongestSegment3D = i;
                 }
 
-                if (Compare.GT(_2d, max2d))
+                if (Compare.GT(length2d, max2d))
                 {
-                    max2d = _2d;
+                    max2d = length2d;
                     IndexOfLongestSegment2D = i;
                 }
             }
@@ -988,14 +988,14 @@ namespace pelnovel
         /// Calculates the length and the angles of a circle reinforcement.
         /// </summary>
         /// <param name="points">The points without hooks.</param>
-        /// <param name="newPoints2">The geometry without hooks.</param>
+        /// <param name="geometryNoHooks">The geometry without hooks.</param>
         /// <param name="line1">The bounding line.</param>
         /// <param name="isHookReversed"></param>
         /// <param name="angle"></param>
-        private void HandleBendingDiagonals(List<Point> points, Tekla.Structures.Model.RebarGeometry newPoints2, LineSegment line1, bool isHookReversed, double angle)
+        private void HandleBendingDiagonals(List<Point> points, Tekla.Structures.Model.RebarGeometry geometryNoHooks, LineSegment line1, bool isHookReversed, double angle)
         {
             if (points == null) return;
-            if (newPoints2 == null) return;
+            if (geometryNoHooks == null) return;
             CircleRebarGroup parent = (CircleRebarGroup)this.Parent;
             Point start = new Point(0, 0, 0);
             MandrelSize = 0;
@@ -1012,8 +1012,8 @@ namespace pelnovel
                 angleBetween = 360 * (segmentLength / circumference);
                 if (Compare.GE(angleBetween, 360))
                 {
-                    Point p1 = new Point(radius, newPoints2.Diameter, 0);
-                    angle1 = Geo.GetAngle3D(start, end, p1) * (180 / Math.PI);
+                    Point p1 = new Point(radius, geometryNoHooks.Diameter, 0);
+                    angle1 = Geo.GetAngle3D(start, end, p1) * Constants.RAD_TO_DEG;
                 }
             }
             else
@@ -1022,7 +1022,7 @@ namespace pelnovel
                 double turns = Geo.GetDistanceBeetveenTwoPoints3D(line1.Point1, line1.Point2) / spacing;
                 segmentLength = circumference * turns;
                 double ratio = spacing / radius;
-                angle1 = Math.Asin(ratio) * (180 / Math.PI);
+                angle1 = Math.Asin(ratio) * Constants.RAD_TO_DEG;
                 if (double.IsNaN(angle1))
                 {
                     angle1 = 90;

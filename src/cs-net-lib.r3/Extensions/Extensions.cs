@@ -30,12 +30,9 @@ namespace pelnovel.Extensions
 
 		public static string Capitalize(this string text)
 		{
-			int num = text.Length;
-			int num2 = 0;
-			while (num > num2)
+			while (text.Length > 0)
 			{
-				char c = text[0];
-				return c.ToString().ToUpper() + text.Substring(1);
+				return text[0].ToString().ToUpper() + text.Substring(1);
 			}
 			return text;
 		}
@@ -48,8 +45,7 @@ namespace pelnovel.Extensions
 				throw new ArgumentException("The type must be serializable.", "source");
 			}
 
-			object obj = source;
-			if (obj == null)
+			if (source == null)
 			{
 				result = default(T);
 			}
@@ -61,7 +57,7 @@ namespace pelnovel.Extensions
 				{
 					formatter.Serialize(stream, source);
 					stream.Seek(0L, SeekOrigin.Begin);
-					result = (T)((object)formatter.Deserialize(stream));
+					result = (T)formatter.Deserialize(stream);
 				}
 			}
 			return result;
@@ -379,17 +375,16 @@ namespace pelnovel.Extensions
 
 		public static bool GreaterThan(this double value, double otherValue, Constants.Tolerance tolerance = Constants.Tolerance.Hundredths)
 		{
-			double num;
+			double epsilon;
 			if (tolerance == Constants.Tolerance.NoTolerance)
 			{
-				num = 0.0;
+				epsilon = 0.0;
 			}
 			else
 			{
-				num = Math.Pow(10.0, (double)(-(double)tolerance));
+				epsilon = Math.Pow(10.0, -(double)tolerance);
 			}
-			double num2 = num;
-			return value - otherValue > num2;
+			return value - otherValue > epsilon;
 		}
 
 		public static bool IsNotZero(this double value, Constants.Tolerance tolerance = Constants.Tolerance.Hundredths)
@@ -409,10 +404,7 @@ namespace pelnovel.Extensions
 
 		public static bool LessThan(this double value, double otherValue, Constants.Tolerance tolerance = Constants.Tolerance.Hundredths)
 		{
-			double otherValue2 = otherValue;
-			double value2 = value;
-			Constants.Tolerance tolerance2 = tolerance;
-			return otherValue2.GreaterThan(value2, tolerance2);
+			return otherValue.GreaterThan(value, tolerance);
 		}
 
 		public static bool NotSame(this double value, double otherValue, Constants.Tolerance tolerance = Constants.Tolerance.Hundredths)
@@ -443,10 +435,10 @@ namespace pelnovel.Extensions
 		public static CoordinateSystem GetGlobal(this Tekla.Structures.Model.Model model)
 		{
 			Matrix transformationMatrixToLocal = model.GetWorkPlaneHandler().GetCurrentTransformationPlane().TransformationMatrixToLocal;
-			Point point = transformationMatrixToLocal.Transform(new Point(0.0, 0.0, 0.0));
-			Point point2 = transformationMatrixToLocal.Transform(new Point(1000.0, 0.0, 0.0));
-			Point point3 = transformationMatrixToLocal.Transform(new Point(0.0, 1000.0, 0.0));
-			return new CoordinateSystem(point, new Vector(point2 - point), new Vector(point3 - point));
+			Point origin = transformationMatrixToLocal.Transform(new Point(0.0, 0.0, 0.0));
+			Point pointOnAxisX = transformationMatrixToLocal.Transform(new Point(1000.0, 0.0, 0.0));
+			Point pointOnAxisY = transformationMatrixToLocal.Transform(new Point(0.0, 1000.0, 0.0));
+			return new CoordinateSystem(origin, new Vector(pointOnAxisX - origin), new Vector(pointOnAxisY - origin));
 		}
 
 		public static List<Point> PointsToCoordinateSystem(this CoordinateSystem originalCoordinateSystem, List<Point> points, CoordinateSystem targetCoordinateSystem)
