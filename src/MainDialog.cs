@@ -16,11 +16,11 @@ namespace CS_GARVEFEN_Export_GALSANEX
     {
         public delegate void CloseDialog();
         public static Model model;
-        private Events Events = null;
+        private Events _events = null;
         public Events TSEvents
         {
-            get { return Events; }
-            protected set { Events = value; }
+            get { return _events; }
+            protected set { _events = value; }
         }
 
         public CloseDialog closeDialogDelegate;
@@ -500,8 +500,7 @@ namespace CS_GARVEFEN_Export_GALSANEX
             int i = 0;
             while (i < Constants.ListBoxItems.Length)
             {
-                string toAdd = localization.GetText(Constants.ListBoxItems[i]);
-                listBoxToMove.Items.Add(toAdd);
+                listBoxToMove.Items.Add(localization.GetText(Constants.ListBoxItems[i]));
                 i++;
             }
         }
@@ -509,7 +508,7 @@ namespace CS_GARVEFEN_Export_GALSANEX
         // for save and load with a "y" and "x"-value
         private void FillToListbox(ListBox listBoxToMove, string toAdd)
         {
-            string temp = "";
+            string itemText = "";
             listBoxToMove.Items.Clear();
 
             if (toAdd == null || toAdd == "")
@@ -522,8 +521,8 @@ namespace CS_GARVEFEN_Export_GALSANEX
                 // check object numbers
                 if (Int32.TryParse(stringIndices[i], out index))
                 {
-                    temp = localization.GetText(Constants.ListBoxItems[index]);
-                    listBoxToMove.Items.Add(temp);
+                    itemText = localization.GetText(Constants.ListBoxItems[index]);
+                    listBoxToMove.Items.Add(itemText);
                     continue;
                 }
 
@@ -531,27 +530,27 @@ namespace CS_GARVEFEN_Export_GALSANEX
                 string[] splitByThird = stringIndices[i].Split(new char[] { StringResources.GetString(15589)[0] });
                 // write in the next line type and value
                 if (stringIndices[i].Length > 3)
-                    temp = stringIndices[i].Substring(3);
+                    itemText = stringIndices[i].Substring(3);
 
                 if (!Int32.TryParse(splitByThird[0], out index))
                     continue;
 
                 if (distanceIndexList.Contains(index))
-                    temp = localization.GetText(Constants.ListBoxItems[index]);
+                    itemText = localization.GetText(Constants.ListBoxItems[index]);
                 // in this case the value and criterion is known and has to be written 
                 else if (index == 24)
                 {
                     if (splitByThird.Length > 3)
-                        temp = splitByThird[2] + StringResources.GetString(13906) + splitByThird[3];
+                        itemText = splitByThird[2] + StringResources.GetString(13906) + splitByThird[3];
                 }
                 // in this case the uda name is shown
                 else if (index == 11)
                 {
                     if (splitByThird.Length > 1)
-                        temp = splitByThird[1];
+                        itemText = splitByThird[1];
                 }
 
-                listBoxToMove.Items.Add(temp);
+                listBoxToMove.Items.Add(itemText);
             }
         }
 
@@ -752,8 +751,7 @@ namespace CS_GARVEFEN_Export_GALSANEX
             }
             else
             {
-                String temp = localization.GetText(Constants.ListBoxItems[index]);
-                lb.Items.Add(temp);
+                lb.Items.Add(localization.GetText(Constants.ListBoxItems[index]));
                 AddToString(tb, index.ToString());
             }
         }

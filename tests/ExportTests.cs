@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Tests
 {
-    // The export (job 7) behind the licence check: PartWeldExporter, PartExporter, the log file.
+    // The export behind the licence check: PartWeldExporter, PartExporter, the log file.
     [Collection("Model")]
     public class ExportTests : IDisposable
     {

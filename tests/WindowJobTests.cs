@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Tests
 {
-    // The main window's jobs, each through the window's own handlers as its Designer joins them.
+    // What the main window does, each through the window's own handlers as its Designer joins them.
     [Collection("Model")]
     public class WindowJobTests : WindowTestBase
     {

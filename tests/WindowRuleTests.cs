@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Tests
 {
-    // The rules the main window's jobs rest on: the seam-name list string, the file name mask, NC folders.
+    // The rules the main window's work rests on: the seam-name list string, the file name mask, NC folders.
     [Collection("Model")]
     public class WindowRuleTests : WindowTestBase
     {
