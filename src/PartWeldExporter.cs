@@ -364,9 +364,9 @@ class PartWeldExporter
 
 		double offsetZ = 0.6;
 		List<List<Point>> faceSegments = PartFacePoints;
-		bool isPartLargerThanWidth = PolygonHelper.HasClosePoints(newContours.contourPoints);
+		bool hasClosePoints = PolygonHelper.HasClosePoints(newContours.contourPoints);
 		double offsetCorrection = 1;
-		if (isPartLargerThanWidth)
+		if (hasClosePoints)
 		{
 			offsetCorrection = 0.6;
 			faceSegments = PartFacePointsFull;
@@ -374,7 +374,7 @@ class PartWeldExporter
 
 		if (!isMainPart)
 		{
-			if (isPartLargerThanWidth)
+			if (hasClosePoints)
 			{
 				faceSegments = pelnovel.Intersect.GetPartFacesPoints(mainPart, Solid.SolidCreationTypeEnum.PLANECUTTED);
 			}
@@ -445,7 +445,7 @@ class PartWeldExporter
 
 				Polygon belowFacePolygon = new Polygon();
 				belowFacePolygon.Points.AddRange(currentPartFaces[i].facePolygon.Points);
-				if (PolygonHelper.IsSegmentOnFace(belowFacePolygon, currentWeldSegment, currentNormal, offsetCorrection, isPartLargerThanWidth, false))
+				if (PolygonHelper.IsSegmentOnFace(belowFacePolygon, currentWeldSegment, currentNormal, offsetCorrection, hasClosePoints, false))
 				{
 
 					//Go through all the surface vectors of the other part
@@ -456,7 +456,7 @@ class PartWeldExporter
 						Vector mainPartNormalVector = mainPartFaces[j].faceNormalVector;
 
 						if ((Point)mainPartNormalVector != (Point)(currentNormal * -1f) &&
-							PolygonHelper.IsSegmentOnFace(abovePolygon, currentWeldSegment, mainPartNormalVector, offsetCorrection, isPartLargerThanWidth, false))
+							PolygonHelper.IsSegmentOnFace(abovePolygon, currentWeldSegment, mainPartNormalVector, offsetCorrection, hasClosePoints, false))
 						{
 							//We found the surface vectors we needed
 							found = true;
@@ -535,7 +535,7 @@ class PartWeldExporter
 					}
 					if ((Point)mainPartNormalVector != (Point)(normalVector * -1))
 					{
-						if (PolygonHelper.IsSegmentOnFace(abovePolygon, currentWeldSegment, mainPartNormalVector, offsetCorrection, isPartLargerThanWidth, false))
+						if (PolygonHelper.IsSegmentOnFace(abovePolygon, currentWeldSegment, mainPartNormalVector, offsetCorrection, hasClosePoints, false))
 						{
 							Vector offset1 = new Vector(offsetZ * normalVector);
 							LineSegment newIntersect = new LineSegment(currentWeldSegment.Point1 + offset1, currentWeldSegment.Point2 + offset1);
